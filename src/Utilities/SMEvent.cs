@@ -1,0 +1,93 @@
+using System;
+using System.Threading;
+
+namespace Utilities
+{
+    /// <summary>
+    /// Wait helper over one AutoResetEvent and a 32-bit mask of signal flags. Waiters block until
+    /// the wanted flags are set or the timeout passes.
+    /// </summary>
+    class SMEvent : IDisposable
+    {
+        AutoResetEvent evnt = new AutoResetEvent(false);
+        uint signals = 0;
+        uint timeoutFlag = 0;
+
+        private SMEvent (uint timeoutFlag)
+        {
+            this.timeoutFlag = timeoutFlag;
+        }
+
+        private uint WaitForAny(uint flags, int msTimeout, bool clear = true)
+        {
+            bool timedout = true;
+            // Passing clear = false keeps the flags already collected, so an outer wait can
+            // continue after an inner one returns.
+            if (clear)  // This option allows for nesting.
+            {
+                signals = 0;
+                evnt.Reset();
+            }
+
+            do
+            {
+                // WaitOne returns false on timeout, so "timedout" is true while signals keep
+                // arriving; the loop goes back to waiting when a Set() brought none of the wanted
+                // flags.
+                timedout = evnt.WaitOne(msTimeout);
+            } while ((signals & flags) == 0 && timedout);
+
+            if (!timedout)
+                return this.timeoutFlag;
+
+            return (signals & flags);
+        }
+
+        private uint WaitForAny(uint flags, bool clear = true)
+        {
+            return WaitForAny(flags, -1, clear);
+        }
+
+        private bool WaitForAll(uint flags, int msTimeout, bool clear = true)
+        {
+            bool timedout = true;
+            if (clear)  // This option allows for nesting.
+            {
+                signals = 0;
+                evnt.Reset();
+                }
+
+            do
+            {
+                timedout = evnt.WaitOne(msTimeout);
+            } while ((signals & flags) != flags && timedout);
+
+            // True means every requested flag was seen; false means the timeout passed first.
+            return timedout;
+        }
+
+        private bool WaitForAll(uint flags, bool clear = true)
+        {
+            return WaitForAll(flags, -1, clear);
+         }
+
+        private void SetSignal(uint flags)
+        {
+            signals = signals | flags;
+            evnt.Set();             // If multi-threaded, the flags are used as a group.
+        }
+
+        private void ResetSignal(uint flags)
+        {
+            signals = signals & ~flags;
+        }
+
+        public void Dispose()
+        {
+            // All bits are set so any waiter, whatever flags it wants, is released.
+            signals = UInt32.MaxValue;
+            evnt.Set();             // If multi-threaded, the flags are used as a group.
+                                    // Use this to ensure unambigous signalling among members of the group.
+        }
+    }
+}
