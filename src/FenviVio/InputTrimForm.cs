@@ -269,7 +269,7 @@ namespace FenviVio
 			trimLineInputTypeButton.Visible = false;
 			trimSpeakerInputTypeButton.Visible = false;
 			trimGainKnob.Visible = false;
-			if (parent.inputChannelType[currentIndex] != MainForm.eInputChannelTypes.None)
+			if (parent.inputChannelType[currentIndex] != MainForm.eInputChannelTypes.Digital)
 			{
 				if (parent.inputChannelType[currentIndex] == MainForm.eInputChannelTypes.Mic)
 				{
@@ -358,7 +358,7 @@ namespace FenviVio
 
 			currentIndex = temp.Index;
 	
-			if (parent.inputChannelType[currentIndex] != MainForm.eInputChannelTypes.None)
+			if (parent.inputChannelType[currentIndex] != MainForm.eInputChannelTypes.Digital)
 			{
 				if (parent.inputChannelType[currentIndex] == MainForm.eInputChannelTypes.Mic)
 				{

@@ -309,7 +309,7 @@ namespace FenviVio
                     {
                         for (int c = 1; c < outputChannelCount; c++)
                         {
-                            if (outputChannelType[c] == eOutputChannelTypes.Speaker)
+                            if (outputChannelType[c] == eOutputChannelTypes.Loop)
                             {
                                 ampInterface.GetCommand((c + 1).ToString(), LoopTestType);
                                 break;
@@ -337,7 +337,7 @@ namespace FenviVio
                     }
                     for (int c = 1; c < outputChannelCount; c++)
                     {
-                        if (outputChannelType[c] == eOutputChannelTypes.Speaker)
+                        if (outputChannelType[c] == eOutputChannelTypes.Loop)
                         {
                             ampInterface.GetCommand((c + 1).ToString(), "loopimp");
                             break;
@@ -553,7 +553,7 @@ namespace FenviVio
                     knob.DoubleClickEvent += LaunchValueEntryForm;
 
                     // Default visibility for controls
-                    if (outputChannelType[output] == MainForm.eOutputChannelTypes.Speaker)
+                    if (outputChannelType[output] == MainForm.eOutputChannelTypes.Loop)
                     {
                         knob.Visible = true;
                     }
@@ -605,7 +605,7 @@ namespace FenviVio
                 // For Mic inputs the second image and tile is LINE, so a start value of 1 shows
                 // LINE. The AES/Dante switch is shown only on DL210. Inputs of any other type get
                 // no images and stay hidden.
-                if (inputChannelType[input] == MainForm.eInputChannelTypes.AESDante)
+                if (inputChannelType[input] == MainForm.eInputChannelTypes.Digital)
                 {
                     button.AddImage(inputTypeAesBmp);
                     button.AddImage(inputTypeDanteBmp);
@@ -661,7 +661,7 @@ namespace FenviVio
                 // clicking it opens the trim editor without sending a value to the amp.
                 button.ButtonClickEvent += InputTrimButtonClicked;
                 // Trim editor is not available for AES / Dante ch
-                if (inputChannelType[input] == MainForm.eInputChannelTypes.AESDante)
+                if (inputChannelType[input] == MainForm.eInputChannelTypes.Digital)
                 {
                     button.Visible = false;
                 }

@@ -199,7 +199,7 @@ namespace FenviVio
 
 								// Dante inputs only have a type button on DL210 and DL210_20. Any
 								// non-zero type turns the button on.
-								if (inputChannelType[ch] == eInputChannelTypes.DL210_Dante)
+								if (inputChannelType[ch] == eInputChannelTypes.Digital)
 								{
 									if (appState.AmpModel == AppState.eAmpModel.DL210 || appState.AmpModel == AppState.eAmpModel.DL210_20)
 									{
@@ -1544,7 +1544,7 @@ namespace FenviVio
 								// the length of the channel string, not by the number of inputs.
 								for (int j = 0; j < msg.channels.Length; j++)
 								{
-									if (inputChannelType[j] == eInputChannelTypes.DL210_Dante)
+									if (inputChannelType[j] == eInputChannelTypes.Digital)
 									{
 										// On these models a Dante input keeps its strip, but its
 										// send knobs, mute, effects button and fader are disabled.

@@ -39,7 +39,7 @@ namespace FenviVio
                 fader.XlateFromDeviceValue = DeviceValueToDb;
                 fader.SetRange(0, 1000);
                 // Starts at 75% of travel: 0.750 × 1000 = 750 on the 0 to 1000 scale.
-                fader.InternalValue = 0.750f * 1000f;
+                fader.InternalValue = (int)(0.750f * 1000f);
                 // ControlValueChanged is subscribed before AmpSavePending, so every value change
                 // runs both handlers.
                 fader.ValueChangeEvent += new MixerControl.dValueChange(ControlValueChanged);
@@ -213,7 +213,7 @@ namespace FenviVio
                 fader.XlateFromDeviceValue = DeviceValueToDb;
                 fader.SetRange(0, 1000);
                 // Same default as the inputs: 750 out of 1000.
-                fader.InternalValue = 0.750f * 1000f;
+                fader.InternalValue = (int)(0.750f * 1000f);
                 fader.ValueChangeEvent += new MixerControl.dValueChange(ControlValueChanged);
                 fader.ValueChangeEvent += new MixerControl.dValueChange(AmpSavePending);
                 fader.DoubleClickEvent += new MixerControl.dDoubleClick(LaunchValueEntryForm);
@@ -397,7 +397,7 @@ namespace FenviVio
                 outputPhyNames[out_index] = label;
 
                 //add extra name for slave mode message
-                if (out_index > 0 && outputChannelType[out_index] == eOutputChannelTypes.Loop_A)
+                if (out_index > 0 && outputChannelType[out_index] == eOutputChannelTypes.Loop)
                 {
                     label = new MixerLabel();
                     label.Index = 0;

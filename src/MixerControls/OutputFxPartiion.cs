@@ -77,7 +77,7 @@ namespace MixerControls
 
                 // Both branches read parent.outputChannelType, so parent must be set and
                 // currentFxIndex must be in range before the first pass-1 render.
-                if (parent.outputChannelType[currentFxIndex] == OutputChannelType.FxChanEq)
+                if (parent.outputChannelType[currentFxIndex] == MainForm.eOutputChannelTypes.Loop)
                 {
                     gdi.DrawString("Equalizer", sectionTitleFont, Brushes.DarkBlue, 415f, 40f);
                     gdi.DrawLine(sectionPen, r.Left, 120, RightColumnX, 120);
