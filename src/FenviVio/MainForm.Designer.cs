@@ -270,6 +270,7 @@ namespace FenviVio
             this.ampStatusTimer.Interval = 2000;
             this.ampStatusTimer.Tick += new System.EventHandler(this.ampStatusTimer_Tick);
             this.ampSavePendingTimer.Tick += new System.EventHandler(this.ampSavePendingTimer_Tick);
+            this.AmpSavePendingTime = 3000;
             // 
             // MainForm
             // 

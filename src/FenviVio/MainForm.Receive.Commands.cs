@@ -270,11 +270,9 @@ namespace FenviVio
 					case "iphantom":
 						{
 							// An empty channel string means the message applies to all channels.
-							// For phantom power the count is fixed at 7 buttons rather than taken
-							// from the array length.
 							if (msg.channels == "")
 							{ // all channels at once
-								for (int i2 = 0; i2 < 7; i2++)
+								for (int i2 = 0; i2 < input48vButtons.Length; i2++)
 								{
 									input48vButtons[i2].DeviceValue = Convert.ToInt32(msg.values);
 								}

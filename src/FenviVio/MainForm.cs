@@ -294,6 +294,7 @@ namespace FenviVio
             // inVuValues and outVuValues, which are created there.
             RxThread();
 
+            ampInterface = CreateAmpInterface();
             MixerControls.MixerControl.MixerAmpInterface = ampInterface;
             ampState = new AmpState(this);
             MixerControls.MixerControl.PixelsPerInch = PPI;
