@@ -11,33 +11,10 @@ using MixerControls;
 
 namespace FenviVio
 {
-    public class InputFxEditorForm : Form
+    public class InputFxEditorForm : FxEditorForm<InputFxPartiion>
     {
-        /// <summary>
-        /// In Idle, hovering updates the status bar; in Pan, dragging moves the view; in Adjust,
-        /// one control owns the mouse until a left release.
-        /// </summary>
-        private enum eMouseState
-        {
-            Idle,
-            Pan,
-            Adjust
-        }
-
-        private MainForm        parent;
-        private int             currentFxIndex;
-
-        private Rectangle	    boundary = Rectangle.Empty;
-        private InputFxPartiion partition = new InputFxPartiion();
-
         private Font			labelFontSm = new Font("Arial", 20, FontStyle.Bold);
         private Font		    labelFontLg = new Font("Arial", 24, FontStyle.Bold);
-
-        private Matrix          gdiMatrix = new Matrix(1, 0, 0, 1, 0, 0);
-        private eMouseState     mouseState;
-        private Point           lastClientMouseLocation;
-        private float           pageScale;
-        private PointF          pageOffset;
 
         internal RotoryKnob     eqFreqBaseKnob = new RotoryKnob();
         internal RotoryKnob     eqFreqMidKnob = new RotoryKnob();
@@ -54,23 +31,10 @@ namespace FenviVio
         internal PushButton     inputFilterButton = new PushButton();
 
 
-        private Bitmap          fxHiPassOffBmp;
-        private Bitmap          fxHiPassFreq1Bmp;
-        private Bitmap          fxHiPassFreq2Bmp;
-        private Bitmap          fxHiPassFreq3Bmp;
-        private Bitmap          fxHiPassFreq4Bmp;
-
         private IContainer                  components;
-        public PictureBox                   pbMain;
         private StatusStrip                 ssMain;
-        internal ToolStripStatusLabel       stsControlName;
-        internal ToolStripStatusLabel       stsControlValue;
-        private ContextMenuStrip            contextMenu;
         private ToolStripMenuItem           cmiCopy;
         private ToolStripMenuItem           cmiPaste;
-
-        private static readonly int[] eqFreq = { 20, 25, 32, 40, 50, 63, 80, 100, 125, 160, 200, 250, 315, 400, 500, 630, 800,
-            1000,1250,1600,2000,2500, 3150, 4000, 5000, 6300, 8000, 10000, 12500, 16000, 20000 };
 
 
         public InputFxEditorForm(MainForm parent)
@@ -88,69 +52,9 @@ namespace FenviVio
 			BuildHereticControls();
 		}
 
-        private void LoadBitmapResources()
-        {
-            Assembly asm = GetType().Assembly;
-
-            // Each name must match its embedded resource exactly; a missing one returns a null
-            // stream and the Bitmap constructor fails.
-            fxHiPassOffBmp = new Bitmap(asm.GetManifestResourceStream("DigiLoop.Resources.Off.bmp"));
-            fxHiPassFreq1Bmp = new Bitmap(asm.GetManifestResourceStream("DigiLoop.Resources.31Hz.bmp"));
-            fxHiPassFreq2Bmp = new Bitmap(asm.GetManifestResourceStream("DigiLoop.Resources.62Hz.bmp"));
-            fxHiPassFreq3Bmp = new Bitmap(asm.GetManifestResourceStream("DigiLoop.Resources.125Hz.bmp"));
-            fxHiPassFreq4Bmp = new Bitmap(asm.GetManifestResourceStream("DigiLoop.Resources.500Hz.bmp"));
-        }
-
         private void BuildHereticControls()
         {
-            RotoryKnob rk;
-
-            // Give over-rides to eq knobs
-            foreach (FieldInfo fi in GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
-            {
-                if (fi.FieldType == typeof(RotoryKnob))
-                {
-                    rk = (RotoryKnob)fi.GetValue(this);
-
-                    // Setup defaults
-                    if (fi.Name.Contains("eqFreq"))
-                    {
-                        // EQ frequency knobs hold a table index times 20, so the 31 entries give 0
-                        // to 600. For example, 340 is index 17, which is 1000 Hz.
-                        rk.SetRange(0, (eqFreq.Length - 1) * 20);
-                        rk.XlateToUserValue = EqFreqToUserValue;
-                        rk.XlateFromUserValue = EqFreqFromUserValue;
-                        // Integer division sends values between steps down to the lower table
-                        // entry, so 359 still gives 1000 Hz.
-                        rk.XlateToDeviceValue = (int ival) => { return eqFreq[ival / 20]; };
-                        rk.XlateFromDeviceValue = EqFreqFromDeviceValue;
-                    }
-                    if (fi.Name.Contains("eqGain"))
-                    {
-                        // EQ gain is held at 40 units per dB, so ±12 dB is ±480.
-                        rk.SetRange(-12 * 20 * 2, 12 * 20 * 2);
-                        // Dividing by 20 first truncates toward zero to whole half-dB steps. For
-                        // example, 250 shows "6.0" and -250 shows "-6.0".
-                        rk.XlateToUserValue = (int ival) => { return (ival / 20/ 2.0).ToString("0.0"); };
-                        rk.XlateFromUserValue = EqGainFromUserValue;
-                        rk.XlateToDeviceValue = (int ival) => { return (int)(Convert.ToDouble(rk.XlateToUserValue(ival)) * 2.0) * 5; };
-                        rk.XlateFromDeviceValue = EqGainFromDeviceValue;
-                    }
-                    // Every knob, the compressor ones included, takes these shared images, pens
-                    // and handlers. Compressor ranges and translators are set after the loop.
-                    rk.AddImage(parent.inputKnobBmp);
-
-                    rk.TickAdjustPen = parent.InputTickAdjustPen;
-                    rk.TickIdlePen = parent.InputTickIdlePen;
-                    rk.GraticulePen = parent.graticulePen;
-                    rk.InternalValue = 0;
-                    rk.AdjustType = ControlAdjustType.Vertical;
-                    rk.SetTick(RotoryKnob.eTickStyle.Triangle, 0.34f, 0.43f);
-                    rk.ValueChangeEvent += parent.ControlValueChanged;
-                    rk.ValueChangeEvent += parent.AmpSavePending;
-                    rk.DoubleClickEvent += parent.LaunchValueEntryForm;
-                }
-            }
+            BuildKnobDefaults();
             // Give over-rides to eq knobs
             eqFreqBaseKnob.Name = "Bass Freq";
             eqFreqBaseKnob.ItemString = "ieqfb";
@@ -290,24 +194,6 @@ namespace FenviVio
 			FitToCanvas();
 		}
 
-        internal bool Displayed(int Index)
-        {
-            bool Visable = false;
-
-            // Calls from another thread rerun on the UI thread, where Visible and currentFxIndex
-            // are read.
-            if (InvokeRequired)
-            {
-                Invoke((MethodInvoker)delegate { Visable =  Displayed(Index);});
-            }
-            else
-            {
-	            Visable = Visible && Index == currentFxIndex ? true : false;
-            }
-
-            return Visable;
-        }
-
         internal void LoadControlValues(object sender, AmpState.FxControlValues[] fxCtrlVals)
         {
             AmpState.FxControlValues fxCtrlVal = null;
@@ -320,15 +206,7 @@ namespace FenviVio
 
                 currentFxIndex = mc.Index;
 
-                foreach (FieldInfo fi in GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
-                {
-                    // Only fields whose type derives directly from MixerControl receive the new
-                    // index.
-                    if (fi.FieldType.BaseType == typeof(MixerControl))
-                    {
-                        ((MixerControl)fi.GetValue(this)).Index = currentFxIndex;
-                    }
-                }
+                RetargetControls();
                 // mc.Index must be a valid index into fxCtrlVals.
                 fxCtrlVal = fxCtrlVals[mc.Index];
             }
@@ -395,7 +273,412 @@ namespace FenviVio
 
         #region "Main Graphics Rendering"
 
-        private void pbMain_Paint(object sender, PaintEventArgs pe)
+        private void InputFxEditorForm_VisibleChanged(object sender, EventArgs e)
+        {
+            if (Visible == false)
+                return;
+
+            pbMain.Invalidate();
+        }
+
+        #endregion
+
+		#region Handle xlating mixer control user to device values
+        #region Input Comp
+
+        private int CompRatioFromUserValue(string uval)
+        {
+            double dval;
+
+            try
+            {
+                dval = Convert.ToDouble(uval);
+            }
+            catch (Exception ex)
+            {
+                string s = ex.Message;
+                throw (new Exception("Valid range is 1.0 to 10.0"));
+            }
+            return (int)(dval * 100);
+        }
+        private int CompAttackFromUserValue(string uval)
+        {
+            int ival;
+
+            try
+            {
+                ival = Convert.ToInt32(uval);
+            }
+            catch (Exception ex)
+            {
+                string s = ex.Message;
+                throw (new Exception("Valid range is 2 to 500"));
+            }
+            // An odd entry drops to the 2 ms step below it: "11" gives 20, shown as 10.
+            return (ival / 2 ) * 4;
+        }
+
+        internal int CompRatioFromDeviceValue(int ival)
+        {
+            // This inverts the ratio device step: 25 gives 250.
+            return (int)(Convert.ToDouble(ival) / 10.0 * 100.0);
+        }
+
+        private int CompReleaseFromUserValue(string uval)
+        {
+            int ival;
+
+            try
+            {
+                ival = Convert.ToInt32(uval);
+            }
+            catch (Exception ex)
+            {
+                string s = ex.Message;
+                throw (new Exception("Valid range is 10 to 2500"));
+            }
+            // The entry is truncated to 10 ms and then halved: "105" gives 50.
+            ival = ((ival / 10) * 10) / 2;
+            return ival;
+        }
+
+        private int CompMakeupFromUserValue(string uval)
+        {
+            double dval;
+
+            try
+            {
+                dval = Convert.ToDouble(uval);
+            }
+            catch (Exception ex)
+            {
+                string s = ex.Message;
+                throw (new Exception("Valid range is 10 to 2500"));
+            }
+
+            // Entries finer than 0.5 dB are kept here but shown and sent rounded down: "12.7"
+            // gives 254, shown as 12.5.
+            return (int)(dval * 20);
+        }
+
+        #region xlate internal to external
+        internal int CompAttackFromDeviceValue(int ival)
+        {
+            // This inverts ival / 4: device 5 gives 20.
+            return (int)(Convert.ToDouble(ival) * 2.0 * 2.0);
+        }
+
+        internal int CompMakeupFromDeviceValue(int ival)
+        {
+            // The net effect is ival times 2, so device 125 gives 250.
+            return (int)(Convert.ToDouble(ival) / 10.0 * 10.0 * 2);
+        }
+        internal int CompReleaseFromDeviceValue(int ival)
+        {
+            // This inverts ival / 5: device 10 gives 50.
+            return (int)(Convert.ToDouble(ival) * 10.0 / 2);
+        }
+        #endregion
+        #endregion
+
+        #endregion
+
+		private void cmiCopy_Click(object sender, EventArgs e)
+		{
+			// The menu item is not a MixerControl, so this writes the copy buffer.
+			SaveControlValues(sender, parent.ampState.inputFxControls);
+			parent.fxCopyBuffType = MainForm.eFxCopyBuffType.Input;
+			cmiPaste.Enabled = true;
+		}
+
+		private void cmiPaste_Click(object sender, EventArgs e)
+		{
+			if (parent.fxCopyBuffType != MainForm.eFxCopyBuffType.Input)
+				return;
+
+			// Load the copy buffer into the shown channel, send it all and keep it in ampState.
+			LoadControlValues(sender, parent.ampState.inputFxControls);
+			SendAllValues();
+			SaveControlValues(eqFreqBaseKnob, parent.ampState.inputFxControls);
+		}
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(InputFxEditorForm));
+            this.pbMain = new System.Windows.Forms.PictureBox();
+            this.ssMain = new System.Windows.Forms.StatusStrip();
+            this.stsControlName = new System.Windows.Forms.ToolStripStatusLabel();
+            this.stsControlValue = new System.Windows.Forms.ToolStripStatusLabel();
+            this.contextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.cmiCopy = new System.Windows.Forms.ToolStripMenuItem();
+            this.cmiPaste = new System.Windows.Forms.ToolStripMenuItem();
+            ((System.ComponentModel.ISupportInitialize)(this.pbMain)).BeginInit();
+            this.ssMain.SuspendLayout();
+            this.contextMenu.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // pbMain
+            // 
+            this.pbMain.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.pbMain.Location = new System.Drawing.Point(0, 0);
+            this.pbMain.Name = "pbMain";
+            this.pbMain.Size = new System.Drawing.Size(519, 462);
+            this.pbMain.TabIndex = 1;
+            this.pbMain.TabStop = false;
+            this.pbMain.Paint += new System.Windows.Forms.PaintEventHandler(this.pbMain_Paint);
+            this.pbMain.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.pbMain_MouseDoubleClick);
+            this.pbMain.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pbMain_MouseDown);
+            this.pbMain.MouseEnter += new System.EventHandler(this.pbMain_MouseEnter);
+            this.pbMain.MouseLeave += new System.EventHandler(this.pbMain_MouseLeave);
+            this.pbMain.MouseMove += new System.Windows.Forms.MouseEventHandler(this.pbMain_MouseMove);
+            this.pbMain.MouseUp += new System.Windows.Forms.MouseEventHandler(this.pbMain_MouseUp);
+            this.pbMain.Resize += new System.EventHandler(this.pbMain_Resize);
+            // 
+            // ssMain
+            // 
+            this.ssMain.BackColor = System.Drawing.Color.Gainsboro;
+            this.ssMain.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.stsControlName,
+            this.stsControlValue});
+            this.ssMain.Location = new System.Drawing.Point(0, 465);
+            this.ssMain.Name = "ssMain";
+            this.ssMain.Size = new System.Drawing.Size(519, 24);
+            this.ssMain.TabIndex = 2;
+            this.ssMain.Text = "statusStrip1";
+            // 
+            // stsControlName
+            // 
+            this.stsControlName.AutoSize = false;
+            this.stsControlName.BorderSides = System.Windows.Forms.ToolStripStatusLabelBorderSides.All;
+            this.stsControlName.BorderStyle = System.Windows.Forms.Border3DStyle.Sunken;
+            this.stsControlName.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.stsControlName.Name = "stsControlName";
+            this.stsControlName.Size = new System.Drawing.Size(150, 19);
+            this.stsControlName.Text = "control name";
+            // 
+            // stsControlValue
+            // 
+            this.stsControlValue.AutoSize = false;
+            this.stsControlValue.BorderSides = System.Windows.Forms.ToolStripStatusLabelBorderSides.All;
+            this.stsControlValue.BorderStyle = System.Windows.Forms.Border3DStyle.Sunken;
+            this.stsControlValue.Name = "stsControlValue";
+            this.stsControlValue.Size = new System.Drawing.Size(150, 19);
+            this.stsControlValue.Text = "val";
+            // 
+            // contextMenu
+            // 
+            this.contextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.cmiCopy,
+            this.cmiPaste});
+            this.contextMenu.Name = "contextMenuStrip1";
+            this.contextMenu.Size = new System.Drawing.Size(145, 48);
+            // 
+            // cmiCopy
+            // 
+            this.cmiCopy.Name = "cmiCopy";
+            this.cmiCopy.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.C)));
+            this.cmiCopy.Size = new System.Drawing.Size(144, 22);
+            this.cmiCopy.Text = "Copy";
+            this.cmiCopy.ToolTipText = "Copy these FX settings";
+            this.cmiCopy.Click += new System.EventHandler(this.cmiCopy_Click);
+            // 
+            // cmiPaste
+            // 
+            this.cmiPaste.Enabled = false;
+            this.cmiPaste.Name = "cmiPaste";
+            this.cmiPaste.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V)));
+            this.cmiPaste.Size = new System.Drawing.Size(144, 22);
+            this.cmiPaste.Text = "Paste";
+            this.cmiPaste.ToolTipText = "Paste last copied FX settings";
+            this.cmiPaste.Click += new System.EventHandler(this.cmiPaste_Click);
+            // 
+            // InputFxEditorForm
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(519, 489);
+            this.Controls.Add(this.ssMain);
+            this.Controls.Add(this.pbMain);
+            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.MinimizeBox = false;
+            this.Name = "InputFxEditorForm";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
+            this.Text = "FxEditorForm";
+            this.Load += new System.EventHandler(this.InputFxEditorForm_Load);
+            this.VisibleChanged += new System.EventHandler(this.InputFxEditorForm_VisibleChanged);
+            ((System.ComponentModel.ISupportInitialize)(this.pbMain)).EndInit();
+            this.ssMain.ResumeLayout(false);
+            this.ssMain.PerformLayout();
+            this.contextMenu.ResumeLayout(false);
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+    }
+
+    /// <summary>
+    /// What the input and output FX editors share: the canvas with its pan, zoom and mouse
+    /// handling, the knob defaults, the high-pass art and the EQ frequency and gain translations.
+    /// </summary>
+    public class FxEditorForm<TPartition> : Form where TPartition : CanvasPartition, new()
+    {
+        /// <summary>
+        /// In Idle, hovering updates the status bar; in Pan, dragging moves the view; in Adjust,
+        /// one control owns the mouse until a left release.
+        /// </summary>
+        private enum eMouseState
+        {
+            Idle,
+            Pan,
+            Adjust
+        }
+
+        protected MainForm        parent;
+        protected int             currentFxIndex;
+
+        protected Rectangle	    boundary = Rectangle.Empty;
+        protected TPartition      partition = new TPartition();
+
+        private Matrix          gdiMatrix = new Matrix(1, 0, 0, 1, 0, 0);
+        private eMouseState     mouseState;
+        private Point           lastClientMouseLocation;
+        private float           pageScale;
+        private PointF          pageOffset;
+
+        protected Bitmap          fxHiPassOffBmp;
+        protected Bitmap          fxHiPassFreq1Bmp;
+        protected Bitmap          fxHiPassFreq2Bmp;
+        protected Bitmap          fxHiPassFreq3Bmp;
+        protected Bitmap          fxHiPassFreq4Bmp;
+
+        public PictureBox                   pbMain;
+        internal ToolStripStatusLabel       stsControlName;
+        internal ToolStripStatusLabel       stsControlValue;
+        protected ContextMenuStrip            contextMenu;
+
+        private static readonly int[] eqFreq = { 20, 25, 32, 40, 50, 63, 80, 100, 125, 160, 200, 250, 315, 400, 500, 630, 800,
+            1000,1250,1600,2000,2500, 3150, 4000, 5000, 6300, 8000, 10000, 12500, 16000, 20000 };
+
+
+        protected void LoadBitmapResources()
+        {
+            Assembly asm = GetType().Assembly;
+
+            // Each name must match its embedded resource exactly; a missing one returns a null
+            // stream and the Bitmap constructor fails.
+            fxHiPassOffBmp = new Bitmap(asm.GetManifestResourceStream("DigiLoop.Resources.Off.bmp"));
+            fxHiPassFreq1Bmp = new Bitmap(asm.GetManifestResourceStream("DigiLoop.Resources.31Hz.bmp"));
+            fxHiPassFreq2Bmp = new Bitmap(asm.GetManifestResourceStream("DigiLoop.Resources.62Hz.bmp"));
+            fxHiPassFreq3Bmp = new Bitmap(asm.GetManifestResourceStream("DigiLoop.Resources.125Hz.bmp"));
+            fxHiPassFreq4Bmp = new Bitmap(asm.GetManifestResourceStream("DigiLoop.Resources.500Hz.bmp"));
+        }
+
+        /// <summary>
+        /// Gives every knob field of the editor the shared image, pens, tick and handlers, and
+        /// the EQ knobs their range and translators. Other knobs get theirs afterwards.
+        /// </summary>
+        protected void BuildKnobDefaults()
+        {
+            RotoryKnob rk;
+
+            // Give over-rides to eq knobs
+            foreach (FieldInfo fi in GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+            {
+                if (fi.FieldType == typeof(RotoryKnob))
+                {
+                    rk = (RotoryKnob)fi.GetValue(this);
+
+                    // Setup defaults
+                    if (fi.Name.Contains("eqFreq"))
+                    {
+                        // EQ frequency knobs hold a table index times 20, so the 31 entries give 0
+                        // to 600. For example, 340 is index 17, which is 1000 Hz.
+                        rk.SetRange(0, (eqFreq.Length - 1) * 20);
+                        rk.XlateToUserValue = EqFreqToUserValue;
+                        rk.XlateFromUserValue = EqFreqFromUserValue;
+                        // Integer division sends values between steps down to the lower table
+                        // entry, so 359 still gives 1000 Hz.
+                        rk.XlateToDeviceValue = (int ival) => { return eqFreq[ival / 20]; };
+                        rk.XlateFromDeviceValue = EqFreqFromDeviceValue;
+                    }
+                    if (fi.Name.Contains("eqGain"))
+                    {
+                        // EQ gain is held at 40 units per dB, so ±12 dB is ±480.
+                        rk.SetRange(-12 * 20 * 2, 12 * 20 * 2);
+                        // Dividing by 20 first truncates toward zero to whole half-dB steps. For
+                        // example, 250 shows "6.0" and -250 shows "-6.0".
+                        rk.XlateToUserValue = (int ival) => { return (ival / 20/ 2.0).ToString("0.0"); };
+                        rk.XlateFromUserValue = EqGainFromUserValue;
+                        // The lambda reads this knob, not rk, which ends the loop on the last knob.
+                        RotoryKnob gainKnob = rk;
+                        rk.XlateToDeviceValue = (int ival) => { return (int)(Convert.ToDouble(gainKnob.XlateToUserValue(ival)) * 2.0) * 5; };
+                        rk.XlateFromDeviceValue = EqGainFromDeviceValue;
+                    }
+                    // Every knob, the compressor ones included, takes these shared images, pens
+                    // and handlers. Compressor ranges and translators are set after the loop.
+                    rk.AddImage(parent.inputKnobBmp);
+
+                    rk.TickAdjustPen = parent.InputTickAdjustPen;
+                    rk.TickIdlePen = parent.InputTickIdlePen;
+                    rk.GraticulePen = parent.graticulePen;
+                    rk.InternalValue = 0;
+                    rk.AdjustType = ControlAdjustType.Vertical;
+                    rk.SetTick(RotoryKnob.eTickStyle.Triangle, 0.34f, 0.43f);
+                    rk.ValueChangeEvent += parent.ControlValueChanged;
+                    rk.ValueChangeEvent += parent.AmpSavePending;
+                    rk.DoubleClickEvent += parent.LaunchValueEntryForm;
+                }
+            }
+        }
+
+        internal bool Displayed(int Index)
+        {
+            bool Visable = false;
+
+            // Calls from another thread rerun on the UI thread, where Visible and currentFxIndex
+            // are read.
+            if (InvokeRequired)
+            {
+                Invoke((MethodInvoker)delegate { Visable =  Displayed(Index);});
+            }
+            else
+            {
+	            Visable = Visible && Index == currentFxIndex ? true : false;
+            }
+
+            return Visable;
+        }
+
+        /// <summary>
+        /// Points every control of the editor at currentFxIndex.
+        /// </summary>
+        protected void RetargetControls()
+        {
+                foreach (FieldInfo fi in GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+                {
+                    // Only fields whose type derives directly from MixerControl receive the new
+                    // index.
+                    if (fi.FieldType.BaseType == typeof(MixerControl))
+                    {
+                        ((MixerControl)fi.GetValue(this)).Index = currentFxIndex;
+                    }
+                }
+        }
+
+        #region "Main Graphics Rendering"
+
+        protected void pbMain_Paint(object sender, PaintEventArgs pe)
 		{
 			// Translate then Scale prepends, so points are scaled first and then offset: client =
 			// logical × pageScale + pageOffset, the same mapping as LogicalToClient.
@@ -413,25 +696,17 @@ namespace FenviVio
 			partition.Render(pe.Graphics, Cliprect, 1);			// Render active layer
 		}
 
-        private void InputFxEditorForm_VisibleChanged(object sender, EventArgs e)
-        {
-            if (Visible == false)
-                return;
-
-            pbMain.Invalidate();
-        }
-
         #endregion
 
         #region "Handling of mouse events"
 
-        private void pbMain_Resize(object sender, EventArgs e)
+        protected void pbMain_Resize(object sender, EventArgs e)
 		{
 			FitToCanvas();
 			pbMain.Invalidate();
 		}
 
-        private void pbMain_MouseEnter(object sender, EventArgs e)
+        protected void pbMain_MouseEnter(object sender, EventArgs e)
         {
             if (pbMain.Focused == false)
             {
@@ -442,7 +717,7 @@ namespace FenviVio
             lastClientMouseLocation = PointToClient(Cursor.Position);
         }
 
-        private void pbMain_MouseLeave(object sender, EventArgs e)
+        protected void pbMain_MouseLeave(object sender, EventArgs e)
 		{
 			Point pt = ClientToLogical(lastClientMouseLocation);
 
@@ -451,7 +726,7 @@ namespace FenviVio
 			partition.OnMouseUp(pt, me);
 		}
 
-		private void pbMain_MouseWheel(object sender, MouseEventArgs e)
+		protected void pbMain_MouseWheel(object sender, MouseEventArgs e)
 		{
 			// The logical point is taken before the scale changes so that PageOffsetFromCL can
 			// keep it under the cursor afterwards.
@@ -487,7 +762,7 @@ namespace FenviVio
 			}
 		}
 
-		private void pbMain_MouseDown(object sender, MouseEventArgs e)
+		protected void pbMain_MouseDown(object sender, MouseEventArgs e)
 		{
 			Point pt = ClientToLogical(e.Location);
 
@@ -544,7 +819,7 @@ namespace FenviVio
 		}
 
 
-		private void pbMain_MouseMove(object sender, MouseEventArgs e)
+		protected void pbMain_MouseMove(object sender, MouseEventArgs e)
 		{
 			Point pt = ClientToLogical(e.Location);
 
@@ -587,7 +862,7 @@ namespace FenviVio
 			lastClientMouseLocation = e.Location;
 		}
 
-		private void pbMain_MouseUp(object sender, MouseEventArgs e)
+		protected void pbMain_MouseUp(object sender, MouseEventArgs e)
 		{
 			Point pt = ClientToLogical(e.Location);
 
@@ -622,7 +897,7 @@ namespace FenviVio
 
 		}
 
-		private void pbMain_MouseDoubleClick(object sender, MouseEventArgs e)
+		protected void pbMain_MouseDoubleClick(object sender, MouseEventArgs e)
 		{
 			Point pt = ClientToLogical(e.Location);
 
@@ -774,103 +1049,6 @@ namespace FenviVio
 		}
 
 #endregion
-        #region Input Comp
-
-        private int CompRatioFromUserValue(string uval)
-        {
-            double dval;
-
-            try
-            {
-                dval = Convert.ToDouble(uval);
-            }
-            catch (Exception ex)
-            {
-                string s = ex.Message;
-                throw (new Exception("Valid range is 1.0 to 10.0"));
-            }
-            return (int)(dval * 100);
-        }
-        private int CompAttackFromUserValue(string uval)
-        {
-            int ival;
-
-            try
-            {
-                ival = Convert.ToInt32(uval);
-            }
-            catch (Exception ex)
-            {
-                string s = ex.Message;
-                throw (new Exception("Valid range is 2 to 500"));
-            }
-            // An odd entry drops to the 2 ms step below it: "11" gives 20, shown as 10.
-            return (ival / 2 ) * 4;
-        }
-
-        internal int CompRatioFromDeviceValue(int ival)
-        {
-            // This inverts the ratio device step: 25 gives 250.
-            return (int)(Convert.ToDouble(ival) / 10.0 * 100.0);
-        }
-
-        private int CompReleaseFromUserValue(string uval)
-        {
-            int ival;
-
-            try
-            {
-                ival = Convert.ToInt32(uval);
-            }
-            catch (Exception ex)
-            {
-                string s = ex.Message;
-                throw (new Exception("Valid range is 10 to 2500"));
-            }
-            // The entry is truncated to 10 ms and then halved: "105" gives 50.
-            ival = ((ival / 10) * 10) / 2;
-            return ival;
-        }
-
-        private int CompMakeupFromUserValue(string uval)
-        {
-            double dval;
-
-            try
-            {
-                dval = Convert.ToDouble(uval);
-            }
-            catch (Exception ex)
-            {
-                string s = ex.Message;
-                throw (new Exception("Valid range is 10 to 2500"));
-            }
-
-            // Entries finer than 0.5 dB are kept here but shown and sent rounded down: "12.7"
-            // gives 254, shown as 12.5.
-            return (int)(dval * 20);
-        }
-
-        #region xlate internal to external
-        internal int CompAttackFromDeviceValue(int ival)
-        {
-            // This inverts ival / 4: device 5 gives 20.
-            return (int)(Convert.ToDouble(ival) * 2.0 * 2.0);
-        }
-
-        internal int CompMakeupFromDeviceValue(int ival)
-        {
-            // The net effect is ival times 2, so device 125 gives 250.
-            return (int)(Convert.ToDouble(ival) / 10.0 * 10.0 * 2);
-        }
-        internal int CompReleaseFromDeviceValue(int ival)
-        {
-            // This inverts ival / 5: device 10 gives 50.
-            return (int)(Convert.ToDouble(ival) * 10.0 / 2);
-        }
-        #endregion
-        #endregion
-
         #endregion
 
         // Called when parent or we need to present to the user
@@ -902,134 +1080,22 @@ namespace FenviVio
 			pbMain.Invalidate();
 		}
 
-		private void cmiCopy_Click(object sender, EventArgs e)
-		{
-		}
-
-		private void cmiPaste_Click(object sender, EventArgs e)
-		{
-		}
-
-        protected override void Dispose(bool disposing)
+        /// <summary>
+        /// Sends every control's value to the amp for the shown channel: re-assigning a value
+        /// under ForceValueChange raises its ValueChangeEvent even though it is unchanged.
+        /// </summary>
+        protected void SendAllValues()
         {
-            if (disposing && (components != null))
+            MixerControl.ForceValueChange = true;
+            try
             {
-                components.Dispose();
+                foreach (MixerControl mc in partition.partitionControls)
+                    mc.InternalValue = mc.InternalValue;
             }
-            base.Dispose(disposing);
-        }
-
-        private void InitializeComponent()
-        {
-            this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(InputFxEditorForm));
-            this.pbMain = new System.Windows.Forms.PictureBox();
-            this.ssMain = new System.Windows.Forms.StatusStrip();
-            this.stsControlName = new System.Windows.Forms.ToolStripStatusLabel();
-            this.stsControlValue = new System.Windows.Forms.ToolStripStatusLabel();
-            this.contextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.cmiCopy = new System.Windows.Forms.ToolStripMenuItem();
-            this.cmiPaste = new System.Windows.Forms.ToolStripMenuItem();
-            ((System.ComponentModel.ISupportInitialize)(this.pbMain)).BeginInit();
-            this.ssMain.SuspendLayout();
-            this.contextMenu.SuspendLayout();
-            this.SuspendLayout();
-            // 
-            // pbMain
-            // 
-            this.pbMain.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-            | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
-            this.pbMain.Location = new System.Drawing.Point(0, 0);
-            this.pbMain.Name = "pbMain";
-            this.pbMain.Size = new System.Drawing.Size(519, 462);
-            this.pbMain.TabIndex = 1;
-            this.pbMain.TabStop = false;
-            this.pbMain.Paint += new System.Windows.Forms.PaintEventHandler(this.pbMain_Paint);
-            this.pbMain.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.pbMain_MouseDoubleClick);
-            this.pbMain.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pbMain_MouseDown);
-            this.pbMain.MouseEnter += new System.EventHandler(this.pbMain_MouseEnter);
-            this.pbMain.MouseLeave += new System.EventHandler(this.pbMain_MouseLeave);
-            this.pbMain.MouseMove += new System.Windows.Forms.MouseEventHandler(this.pbMain_MouseMove);
-            this.pbMain.MouseUp += new System.Windows.Forms.MouseEventHandler(this.pbMain_MouseUp);
-            this.pbMain.Resize += new System.EventHandler(this.pbMain_Resize);
-            // 
-            // ssMain
-            // 
-            this.ssMain.BackColor = System.Drawing.Color.Gainsboro;
-            this.ssMain.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.stsControlName,
-            this.stsControlValue});
-            this.ssMain.Location = new System.Drawing.Point(0, 465);
-            this.ssMain.Name = "ssMain";
-            this.ssMain.Size = new System.Drawing.Size(519, 24);
-            this.ssMain.TabIndex = 2;
-            this.ssMain.Text = "statusStrip1";
-            // 
-            // stsControlName
-            // 
-            this.stsControlName.AutoSize = false;
-            this.stsControlName.BorderSides = System.Windows.Forms.ToolStripStatusLabelBorderSides.All;
-            this.stsControlName.BorderStyle = System.Windows.Forms.Border3DStyle.Sunken;
-            this.stsControlName.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-            this.stsControlName.Name = "stsControlName";
-            this.stsControlName.Size = new System.Drawing.Size(150, 19);
-            this.stsControlName.Text = "control name";
-            // 
-            // stsControlValue
-            // 
-            this.stsControlValue.AutoSize = false;
-            this.stsControlValue.BorderSides = System.Windows.Forms.ToolStripStatusLabelBorderSides.All;
-            this.stsControlValue.BorderStyle = System.Windows.Forms.Border3DStyle.Sunken;
-            this.stsControlValue.Name = "stsControlValue";
-            this.stsControlValue.Size = new System.Drawing.Size(150, 19);
-            this.stsControlValue.Text = "val";
-            // 
-            // contextMenu
-            // 
-            this.contextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.cmiCopy,
-            this.cmiPaste});
-            this.contextMenu.Name = "contextMenuStrip1";
-            this.contextMenu.Size = new System.Drawing.Size(145, 48);
-            // 
-            // cmiCopy
-            // 
-            this.cmiCopy.Name = "cmiCopy";
-            this.cmiCopy.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.C)));
-            this.cmiCopy.Size = new System.Drawing.Size(144, 22);
-            this.cmiCopy.Text = "Copy";
-            this.cmiCopy.ToolTipText = "Copy these FX settings";
-            // 
-            // cmiPaste
-            // 
-            this.cmiPaste.Enabled = false;
-            this.cmiPaste.Name = "cmiPaste";
-            this.cmiPaste.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V)));
-            this.cmiPaste.Size = new System.Drawing.Size(144, 22);
-            this.cmiPaste.Text = "Paste";
-            this.cmiPaste.ToolTipText = "Paste last copied FX settings";
-            // 
-            // InputFxEditorForm
-            // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(519, 489);
-            this.Controls.Add(this.ssMain);
-            this.Controls.Add(this.pbMain);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
-            this.MinimizeBox = false;
-            this.Name = "InputFxEditorForm";
-            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
-            this.Text = "FxEditorForm";
-            this.Load += new System.EventHandler(this.InputFxEditorForm_Load);
-            this.VisibleChanged += new System.EventHandler(this.InputFxEditorForm_VisibleChanged);
-            ((System.ComponentModel.ISupportInitialize)(this.pbMain)).EndInit();
-            this.ssMain.ResumeLayout(false);
-            this.ssMain.PerformLayout();
-            this.contextMenu.ResumeLayout(false);
-            this.ResumeLayout(false);
-            this.PerformLayout();
+            finally
+            {
+                MixerControl.ForceValueChange = false;
+            }
         }
     }
 }

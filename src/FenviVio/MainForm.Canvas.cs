@@ -23,6 +23,8 @@ namespace FenviVio
         {
             int margin = COLUMN_MARGIN;
             CanvasPartition.PartitionMargin = margin;
+            // The editors' partitions set this pen's width, which a stock pen refuses.
+            CanvasPartition.BorderPen = new Pen(Color.White, 5f);
             matrixBgBrush = new SolidBrush(Color.FromArgb(80, 80, 80));
             outputBgBrush = new SolidBrush(Color.FromArgb(200, 200, 200));
             InputPartition.InputBgColor = Brushes.Black;
