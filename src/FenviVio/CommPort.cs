@@ -127,6 +127,22 @@ namespace FenviVio
 
         protected override void StateProcessor()
         {
+            try
+            {
+                ProcessState();
+            }
+            catch (Exception ex) when (ex is System.IO.IOException || ex is UnauthorizedAccessException || ex is InvalidOperationException)
+            {
+                // A port that can't be opened, or that goes away, ends the link here: uncaught,
+                // it would stop this thread and the program with it.
+                parent.SetStatusLabel("stsCommStatus", portName + "  Closed", parent.LIGHT_RED);
+                State = eCommState.Idle;
+                parent.BeginInvoke((MethodInvoker)parent.Amp_Disconnect);
+            }
+        }
+
+        private void ProcessState()
+        {
 
 			switch (State)
             {
