@@ -138,6 +138,7 @@ namespace FenviVio
             this.tsFactoryPreset3});
             this.tsbtPresets.Name = "tsbtPresets";
             this.tsbtPresets.Text = "Presets";
+            this.tsbtPresets.DropDownOpening += new System.EventHandler(this.tsbtPresets_DropDownOpening);
             this.tsUserPreset1.Name = "tsUserPreset1";
             this.tsUserPreset1.Text = "User Preset #1";
             this.tsUserPreset1.Click += new System.EventHandler(this.tsPreset_Click);
