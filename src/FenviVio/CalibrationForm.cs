@@ -265,7 +265,7 @@ namespace FenviVio
         internal bool Displayed()
         {
             bool Visible = false;
-            if (this.InvokeRequired)
+            if (this.IsHandleCreated && this.InvokeRequired)
             {
                 this.Invoke((MethodInvoker)delegate { Visible = Displayed(); });
             }

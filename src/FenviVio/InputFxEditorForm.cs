@@ -647,8 +647,8 @@ namespace FenviVio
             bool Visable = false;
 
             // Calls from another thread rerun on the UI thread, where Visible and currentFxIndex
-            // are read.
-            if (InvokeRequired)
+            // are read. A form without a window (never shown, or closed) is not shown.
+            if (IsHandleCreated && InvokeRequired)
             {
                 Invoke((MethodInvoker)delegate { Visable =  Displayed(Index);});
             }

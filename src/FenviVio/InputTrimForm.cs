@@ -224,7 +224,7 @@ namespace FenviVio
 
 			// On another thread this re-enters itself through Invoke, so Visible and currentIndex
 			// are read on the UI thread.
-			if (this.InvokeRequired)
+			if (this.IsHandleCreated && this.InvokeRequired)
 			{
 				this.Invoke(new MethodInvoker(delegate ()
 				{

@@ -201,7 +201,7 @@ namespace FenviVio
         {
             bool Visible = false;
             
-            if (InvokeRequired)
+            if (IsHandleCreated && InvokeRequired)
             {
                 Invoke((MethodInvoker)delegate 
                 { 

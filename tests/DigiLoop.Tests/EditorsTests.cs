@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using MixerControls;
+using Xunit;
+
+namespace DigiLoop.Tests
+{
+    public class EditorsTests
+    {
+        // A left press and release on the button's centre, as the canvas delivers them.
+        static void Click(MixerControl button)
+        {
+            Point p = new Point(button.Boundary.X + button.Boundary.Width / 2, button.Boundary.Y + button.Boundary.Height / 2);
+            var e = new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0);
+            button.OnMouseDown(p, e);
+            button.OnMouseUp(p, e);
+        }
+
+        // Runs edit once the modal dialog is up, then closes it so ShowDialog returns.
+        static void WhenShown(Form dialog, Action edit)
+        {
+            dialog.VisibleChanged += (s, e) =>
+            {
+                if (dialog.Visible)
+                    dialog.BeginInvoke((MethodInvoker)delegate { try { edit(); } finally { dialog.Close(); } });
+            };
+        }
+
+        [Fact]
+        public void InputFxButtonOpensTheClickedChannelAndSavesEditsBack()
+        {
+            var form = MainWindow.Create("DL210");
+            try
+            {
+                var fx = form.ampState.inputFxControls;
+                fx[2].eqGainBase = 40;
+                fx[5].eqGainBase = -120;
+                form.inputUserNames[2].Name = "Lectern";
+                form.inputUserNames[5].Name = "Stage";
+                var seen = new List<string>();
+                WhenShown(form.inputFxEditor, () =>
+                {
+                    seen.Add(form.inputFxEditor.Text + "=" + form.inputFxEditor.eqGainBaseKnob.InternalValue);
+                    form.inputFxEditor.eqGainBaseKnob.InternalValue += 80;
+                });
+
+                Click(form.inputFxButtons[2]);
+                Click(form.inputFxButtons[5]);
+
+                Assert.Equal(new[] { "Lectern=40", "Stage=-120" }, seen);
+                Assert.Equal(120, fx[2].eqGainBase);
+                Assert.Equal(-40, fx[5].eqGainBase);
+                Assert.Equal(0, fx[0].eqGainBase);
+                Assert.Equal(0, form.inputFxButtons[2].InternalValue);
+
+                // Once the editor is closed, what the amp reports for a channel is kept again.
+                form.RxMessageParser("r3@ieqb:60");
+                for (int i = 0; i < 100 && fx[2].eqGainBase != 240; i++)
+                    System.Threading.Thread.Sleep(20);
+                Assert.Equal(240, fx[2].eqGainBase);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void PriorityButtonStoresTheChosenInputAndLightsIt()
+        {
+            var form = MainWindow.Create("DL210");
+            try
+            {
+                form.ampState.inputPriorityChannel = 3;
+                int shownChannel = -1;
+                WhenShown(form.priorityForm, () =>
+                {
+                    shownChannel = form.priorityForm.priority210Button.InternalValue;
+                    form.priorityForm.priority210Button.InternalValue = 5;
+                });
+                var tool = form.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripItem>()).First(i => i.Name == "tsbtPriority");
+
+                tool.PerformClick();
+
+                Assert.Equal(3, shownChannel);
+                Assert.Equal(5, form.ampState.inputPriorityChannel);
+                Assert.Equal(new[] { 0, 0, 0, 0, 1, 0, 0 }, form.inputPriorityButtons.Select(b => b.InternalValue));
+
+                form.ampState.inputPriorityChannel = 0;
+                form.UpdatePriorityButtons();
+                Assert.All(form.inputPriorityButtons, b => Assert.Equal(0, b.InternalValue));
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+    }
+}
