@@ -380,6 +380,14 @@ namespace FenviVio
         private void pbMain_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             Point pt = ClientToLogical(e.Location);
+            // The second press began an adjust; it ends here, so the entry box a double click
+            // may open doesn't leave the control following the mouse.
+            if (mouseState == eMouseState.Dn && adjustPartition != null)
+            {
+                adjustPartition.OnMouseUp(pt, e);
+                adjustPartition = null;
+                mouseState = eMouseState.Up;
+            }
             CanvasPartition partition = PartitionAt(pt);
             if (partition != null)
                 partition.OnMouseMove(pt);

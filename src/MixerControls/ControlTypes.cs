@@ -1,9 +1,10 @@
 namespace MixerControls
 {
     /// <summary>
-    /// How a control follows the mouse: a click steps a toggle, a drag moves the others.
+    /// How a control follows the mouse: a drag moves it, or a click steps a toggle. Controls
+    /// that set none (faders, labels) take the first, which never steps on a click.
     /// </summary>
-    public enum ControlAdjustType { Toggle, Vertical, Horizontal, Circular }
+    public enum ControlAdjustType { Vertical, Horizontal, Circular, Toggle }
 
     /// <summary>
     /// The side of a stereo pair a partition belongs to.
