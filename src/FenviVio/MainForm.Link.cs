@@ -1,7 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO;
-using System.IO.Ports;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -21,24 +19,6 @@ namespace FenviVio
         // How long a connect waits for the link to open, and then for the amp to name its model.
         internal const int LINK_OPEN_TIMEOUT_MS = 3000;
         internal const int MODEL_REPLY_TIMEOUT_MS = 2000;
-
-        // Items asked for once the link is open, each without channels, which the amp answers for
-        // all of its channels. itype comes before igain and loopmode before the status items,
-        // because ProcessRxMessage reads the earlier ones when it handles the later ones.
-        private static readonly string[] ampStateItems =
-        {
-            "verboot", "vercpu", "verdsp1", "verdsp2", "vernet",
-            "iname", "itype", "iphantom", "igain", "ivol", "imute",
-            "ieqfb", "ieqf1", "ieqft", "ieqb", "ieq1", "ieqt",
-            "icpthr1", "icprat1", "icpatt1", "icprel1", "icpmak1", "ihpf",
-            "oname", "ovol", "omute", "oeqfb", "oeqf1", "oeqft", "oeqb", "oeq1", "oeqt", "oeqfmc", "oeqmc",
-            "oagchld", "oagcrate", "oagcamt", "ohpf", "olpf", "odly", "ocal",
-            "loopmode", "picontrol", "pithresh", "prsname",
-            "netusestaticip", "netip", "netsubm", "netgw", "netdns",
-            "netasgip", "netasgsubm", "netasggw", "netasgdns", "netmacaddr",
-            "nspingip", "nspingport", "nspingprotocol", "nspinginterval", "nspinghostname",
-            "dntasgip", "dntasgsubm", "dntasggw", "dntmacaddr", "dntname", "dntdefaultname"
-        };
 
         // Set while a connect waits for the link and the model, so a second click can't start
         // another one.
@@ -153,15 +133,12 @@ namespace FenviVio
                     return;
 
                 tsbtAmp.Image = ampConnectedState;
-                foreach (string item in ampStateItems)
+                foreach (string item in versionItems.Concat(networkInfoItems))
                 {
                     ampInterface.GetCommand("", item);
                 }
-                // Sends: oivol<input>, answered for every output.
-                for (int input = 1; input <= inputChannelCount; input++)
-                {
-                    ampInterface.GetCommand("", "oivol" + input.ToString("X"));
-                }
+                ampInterface.GetCommand("", "ocal");
+                RequestAmpState();
                 // One poll now for the status box, then the timer keeps it current.
                 ampStatusTimer_Tick(this, EventArgs.Empty);
                 ampStatusTimer.Start();
@@ -188,13 +165,6 @@ namespace FenviVio
             if (port == "")
             {
                 SetStatusLabel("stsCommStatus", "No port chosen  Closed", Color.Gainsboro);
-                return false;
-            }
-            // SerialPort.Open throws on the transport's thread for a port that isn't there, so a
-            // name that is neither a listed port nor a device file is not tried.
-            if (!SerialPort.GetPortNames().Contains(port) && !File.Exists(port))
-            {
-                SetStatusLabel("stsCommStatus", "Port not found", LIGHT_RED);
                 return false;
             }
             ((CommPort)ampInterface).PortName = port;

@@ -94,7 +94,7 @@ namespace DigiLoop.Tests
                 peerSends("=rmodel:DL210!");
                 Assert.True(PumpUntil(() => form.ampStatusTimer.Enabled));
                 Assert.True(form.ampInterface.IsOpen);
-                Assert.True(peerGot("=givol!"));
+                Assert.True(peerGot("=g1@ivol!"));
 
                 form.ampInterface.SetCommand("1", "ivol", -60);
                 Assert.True(PumpUntil(() => peerGot("=s1@ivol:-60!")));
