@@ -1084,7 +1084,7 @@ namespace FenviVio
         /// Sends every control's value to the amp for the shown channel: re-assigning a value
         /// under ForceValueChange raises its ValueChangeEvent even though it is unchanged.
         /// </summary>
-        protected void SendAllValues()
+        internal void SendAllValues()
         {
             MixerControl.ForceValueChange = true;
             try

@@ -318,39 +318,16 @@ namespace FenviVio
         /// </summary>
         private void SendAmpStateValues()
         {
+            // The FX editors send a channel's values as their own controls do.
             for (int i = 0; i < inputChannelCount; i++)
             {
-                AmpState.FxControlValues fx = ampState.inputFxControls[i];
-                SendEditorValue(inputFxEditor.eqFreqBaseKnob, i, fx.eqFreqBase);
-                SendEditorValue(inputFxEditor.eqFreqMidKnob, i, fx.eqFreqMid1);
-                SendEditorValue(inputFxEditor.eqFreqTrebleKnob, i, fx.eqFreqTreble);
-                SendEditorValue(inputFxEditor.eqGainBaseKnob, i, fx.eqGainBase);
-                SendEditorValue(inputFxEditor.eqGainMidKnob, i, fx.eqGainMid1);
-                SendEditorValue(inputFxEditor.eqGainTrebleKnob, i, fx.eqGainTreble);
-                SendEditorValue(inputFxEditor.compThresholdKnob, i, fx.compThreshold);
-                SendEditorValue(inputFxEditor.compRatioKnob, i, fx.compRatio);
-                SendEditorValue(inputFxEditor.compAttackKnob, i, fx.compAttack);
-                SendEditorValue(inputFxEditor.compReleaseKnob, i, fx.compRelease);
-                SendEditorValue(inputFxEditor.compMakeupKnob, i, fx.compMakeup);
-                SendEditorValue(inputFxEditor.inputFilterButton, i, fx.inHpFilter);
+                inputFxEditor.LoadControlValues(inputFxButtons[i], ampState.inputFxControls);
+                inputFxEditor.SendAllValues();
             }
             for (int o = 0; o < outputChannelCount; o++)
             {
-                AmpState.FxControlValues fx = ampState.outputFxControls[o];
-                SendEditorValue(outputFxEditor.eqFreqBaseKnob, o, fx.eqFreqBase);
-                SendEditorValue(outputFxEditor.eqFreqMidKnob, o, fx.eqFreqMid1);
-                SendEditorValue(outputFxEditor.eqFreqTrebleKnob, o, fx.eqFreqTreble);
-                SendEditorValue(outputFxEditor.eqFreqMetalCompKnob, o, fx.eqFreqMetalComp);
-                SendEditorValue(outputFxEditor.eqGainBaseKnob, o, fx.eqGainBase);
-                SendEditorValue(outputFxEditor.eqGainMidKnob, o, fx.eqGainMid1);
-                SendEditorValue(outputFxEditor.eqGainTrebleKnob, o, fx.eqGainTreble);
-                SendEditorValue(outputFxEditor.eqGainMetalCompKnob, o, fx.eqGainMetalComp);
-                SendEditorValue(outputFxEditor.agcHoldKnob, o, fx.agcHold);
-                SendEditorValue(outputFxEditor.agcRateKnob, o, fx.agcRate);
-                SendEditorValue(outputFxEditor.agcAmountKnob, o, fx.agcAmount);
-                SendEditorValue(outputFxEditor.filterHighPassButton, o, fx.outHpFilter);
-                SendEditorValue(outputFxEditor.filterLowPassButton, o, fx.outLpFilter);
-                SendEditorValue(outputFxEditor.delayKnob, o, fx.delay);
+                outputFxEditor.LoadControlValues(outputFxButtons[o], ampState.outputFxControls);
+                outputFxEditor.SendAllValues();
             }
             for (int i = 0; i < inputChannelCount; i++)
             {
