@@ -93,6 +93,7 @@ namespace FenviVio
             this.calLoopButton.AddTile("B");
             this.calLoopButton.ItemString = "tonegen";
             this.calLoopButton.SetRange(0, 1);
+            this.calLoopButton.XlateToDeviceValue = value => value + 1;   // tonegen 1 = A, 2 = B
             this.calLoopButton.InternalValue = (int)0;
             this.calLoopButton.AdjustType = ControlAdjustType.Toggle;
             this.calLoopButton.ValueChangeEvent += new MixerControl.dValueChange(this.LoopControlValueChanged);
@@ -111,6 +112,7 @@ namespace FenviVio
             this.calPhasedArrayButton.AddTile("AB");
             this.calPhasedArrayButton.ItemString = "tonegen";
             this.calPhasedArrayButton.SetRange(0, 2);
+            this.calPhasedArrayButton.XlateToDeviceValue = value => value + 1;   // tonegen 1 = A, 2 = B, 3 = A+B
             this.calPhasedArrayButton.InternalValue = (int)0;
             this.calPhasedArrayButton.AdjustType = ControlAdjustType.Toggle;
             this.calPhasedArrayButton.ValueChangeEvent += new MixerControl.dValueChange(this.LoopControlValueChanged);
@@ -821,10 +823,9 @@ namespace FenviVio
                 else
                 {
                     calVolumeKnob.Index = 1;
-                    // Looks for the first speaker output among channels 1..outputChannelCount, so
-                    // outputChannelType needs outputChannelCount + 1 entries. If no speaker
-                    // channel is found, the FX button keeps its previous index.
-                    for (int i = 1; i <= this.parent.outputChannelCount; i++)
+                    // Looks for the first speaker output among channels 1..outputChannelCount - 1.
+                    // If no speaker channel is found, the FX button keeps its previous index.
+                    for (int i = 1; i < this.parent.outputChannelCount; i++)
                     {
                         if (this.parent.outputChannelType[i] == MainForm.eOutputChannelTypes.Loop)
                         {

@@ -151,7 +151,8 @@ namespace FenviVio
         /// </summary>
         private void InputTypeValueChanged(MixerControl sender)
         {
-            ampState.inputTrimTypes[sender.Index] = sender.InternalValue;
+            if (suppressOutgoingCommMessages == 0)
+                ampState.inputTrimTypes[sender.Index] = sender.InternalValue;
             if (inputChannelType[sender.Index] == eInputChannelTypes.Mic)
             {
                 input48vButtons[sender.Index].Visible = sender.InternalValue == 0;
@@ -200,6 +201,7 @@ namespace FenviVio
                 outputFaders[1].Visible = !singleLoop;
                 outputVuMeters[1].Visible = !singleLoop;
                 outputMuteButtons[1].Visible = !singleLoop;
+                outputSoloButtons[1].Visible = !singleLoop;
                 outputFxButtons[1].Visible = !singleLoop;
                 outputFaders[1].Enabled = mode != 1;
                 outputMuteButtons[1].Enabled = mode != 1;

@@ -1322,12 +1322,12 @@ namespace FenviVio
 								// On Basic and DL207 a loop mode of 0 selects mode button 2. Any
 								// other value v selects button v-1. On the other models v-1 is
 								// always used, so a 0 there would give index -1.
-								if (Convert.ToInt32(msg.values) == 0) mainModeButtons[2].InternalValue = 1;
-								else mainModeButtons[Convert.ToInt32(msg.values) - 1].InternalValue = 1;
+								if (Convert.ToInt32(msg.values) == 0) mainModeButtons[2].DeviceValue = 1;
+								else mainModeButtons[Convert.ToInt32(msg.values) - 1].DeviceValue = 1;
 							}
 							else
 							{
-								mainModeButtons[Convert.ToInt32(msg.values) - 1].InternalValue = 1;
+								mainModeButtons[Convert.ToInt32(msg.values) - 1].DeviceValue = 1;
 							}
 							break;
 						}

@@ -193,6 +193,7 @@ namespace FenviVio
         internal System.Drawing.Color LIGHT_RED = System.Drawing.Color.FromArgb(255, 60, 60);
 
         internal AmpInterface ampInterface;
+        [ThreadStatic]
         internal static int suppressOutgoingCommMessages = 0;
 
         private const int LOOP_SAMPLES = 4;
