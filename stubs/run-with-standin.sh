@@ -7,7 +7,9 @@ SOCAT=$!
 sleep 1
 mono stubs/AmpStandIn.exe /tmp/ttyAmp "${1:-DL210}" &
 STANDIN=$!
-LD_PRELOAD="$PWD/stubs/serialshim.so" mono src/bin/Release/net48/DigiLoop.exe
-# A change of model restarts the program in a new process: wait for that one too.
-while pgrep -f "net48/DigiLoop.exe" >/dev/null; do sleep 1; done
+PROGRAM="$PWD/src/bin/Release/net48/DigiLoop.exe"
+LD_PRELOAD="$PWD/stubs/serialshim.so" mono "$PROGRAM"
+# A change of model restarts the program in a new process: wait for that one too. Only this
+# user's program from this checkout counts, so another instance elsewhere is not waited for.
+while pgrep -u "$(id -u)" -f "$PROGRAM" >/dev/null; do sleep 1; done
 kill $STANDIN $SOCAT 2>/dev/null
