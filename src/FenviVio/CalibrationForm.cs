@@ -262,7 +262,7 @@ namespace FenviVio
 
         /// <summary>
         /// Can be called from any thread. Off the UI thread it re-enters itself synchronously
-        /// through Invoke.
+        /// through Invoke; a form without a window (never shown, or closed) is read directly.
         /// </summary>
         internal bool Displayed()
         {

@@ -223,7 +223,8 @@ namespace FenviVio
 			bool Visible = false;
 
 			// On another thread this re-enters itself through Invoke, so Visible and currentIndex
-			// are read on the UI thread.
+			// are read on the UI thread. A form without a window (never shown, or closed) is read
+			// directly.
 			if (this.IsHandleCreated && this.InvokeRequired)
 			{
 				this.Invoke(new MethodInvoker(delegate ()

@@ -195,7 +195,8 @@ namespace FenviVio
         
         /// <summary>
         /// From another thread, Invoke blocks until the UI thread runs the nested call, where
-        /// InvokeRequired is false.
+        /// InvokeRequired is false. A form without a window (never shown, or closed) is read
+        /// directly.
         /// </summary>
         internal bool Displayed()
         {
