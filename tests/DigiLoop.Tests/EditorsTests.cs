@@ -19,16 +19,6 @@ namespace DigiLoop.Tests
             button.OnMouseUp(p, e);
         }
 
-        // Runs edit once the modal dialog is up, then closes it so ShowDialog returns.
-        static void WhenShown(Form dialog, Action edit)
-        {
-            dialog.VisibleChanged += (s, e) =>
-            {
-                if (dialog.Visible)
-                    dialog.BeginInvoke((MethodInvoker)delegate { try { edit(); } finally { dialog.Close(); } });
-            };
-        }
-
         [Fact]
         public void InputFxButtonOpensTheClickedChannelAndSavesEditsBack()
         {
@@ -41,7 +31,7 @@ namespace DigiLoop.Tests
                 form.inputUserNames[2].Name = "Lectern";
                 form.inputUserNames[5].Name = "Stage";
                 var seen = new List<string>();
-                WhenShown(form.inputFxEditor, () =>
+                MainWindow.WhenShown(form.inputFxEditor, () =>
                 {
                     seen.Add(form.inputFxEditor.Text + "=" + form.inputFxEditor.eqGainBaseKnob.InternalValue);
                     form.inputFxEditor.eqGainBaseKnob.InternalValue += 80;
@@ -76,7 +66,7 @@ namespace DigiLoop.Tests
             {
                 form.ampState.inputPriorityChannel = 3;
                 int shownChannel = -1;
-                WhenShown(form.priorityForm, () =>
+                MainWindow.WhenShown(form.priorityForm, () =>
                 {
                     shownChannel = form.priorityForm.priority210Button.InternalValue;
                     form.priorityForm.priority210Button.InternalValue = 5;
@@ -92,6 +82,39 @@ namespace DigiLoop.Tests
                 form.ampState.inputPriorityChannel = 0;
                 form.UpdatePriorityButtons();
                 Assert.All(form.inputPriorityButtons, b => Assert.Equal(0, b.InternalValue));
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void TheTrimEditorOpensOnTheMicTypeTheAmpReports()
+        {
+            var form = MainWindow.Create("DL210");
+            try
+            {
+                // Mic 1 (input 3) is switched to MIC while disconnected; on connecting the amp reports
+                // its type 3, then a fader, which marks the reports as applied.
+                Click(form.inputTypeButtons[2]);
+                form.RxMessageParser("r3@itype:3");
+                form.RxMessageParser("r3@ivol:-200");
+                Assert.True(MainWindow.WaitFor(() => form.inputFaders[2].DeviceValue == -200));
+                bool selectorShown = false;
+                int selector = -1;
+                MainWindow.WhenShown(form.inputTrimEditor, () =>
+                {
+                    selectorShown = form.inputTrimEditor.trimMicInputTypeButton.Visible;
+                    selector = form.inputTrimEditor.trimMicInputTypeButton.InternalValue;
+                });
+
+                Click(form.inputTrimButtons[2]);
+
+                Assert.Equal(1, form.inputTypeButtons[2].InternalValue);
+                Assert.Equal(3, form.ampState.inputTrimTypes[2]);
+                Assert.True(selectorShown);
+                Assert.Equal(2, selector);
             }
             finally
             {

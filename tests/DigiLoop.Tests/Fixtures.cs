@@ -1,10 +1,14 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using System.Windows.Forms;
 using FenviVio;
 
 namespace DigiLoop.Tests
 {
     /// <summary>
-    /// Records the frames the program sends, in the form CommPort writes them.
+    /// Records the frames the program sends, in the form CommPort writes them, from any thread.
     /// </summary>
     internal class RecordingAmp : AmpInterface
     {
@@ -21,12 +25,12 @@ namespace DigiLoop.Tests
 
         internal override void SetCommand(string channels, string item, string value)
         {
-            Frames.Add("=s" + channels + (channels != "" ? "@" : "") + item + ":" + value + "!");
+            lock (Frames) Frames.Add("=s" + channels + (channels != "" ? "@" : "") + item + ":" + value + "!");
         }
 
         internal override void GetCommand(string channels, string item)
         {
-            Frames.Add("=g" + channels + (channels != "" ? "@" : "") + item + "!");
+            lock (Frames) Frames.Add("=g" + channels + (channels != "" ? "@" : "") + item + "!");
         }
 
         protected override void StateProcessor() { }
@@ -40,6 +44,8 @@ namespace DigiLoop.Tests
         /// </summary>
         internal static MainForm Create(string model)
         {
+            // As under Application.Run, so awaits in handlers come back to the UI thread.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             DigiLoop.Properties.Settings.Default.AmpModel = model;
             DigiLoop.Properties.Settings.Default.Autoconnect = false;
             MainForm form = new MainForm();
@@ -57,6 +63,34 @@ namespace DigiLoop.Tests
             form.ampInterface = amp;
             MixerControls.MixerControl.MixerAmpInterface = amp;
             return amp;
+        }
+
+        /// <summary>
+        /// Runs the window's messages until the condition holds or the time is up.
+        /// </summary>
+        internal static bool WaitFor(Func<bool> condition, int timeoutMs = 8000)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.ElapsedMilliseconds > timeoutMs)
+                    return false;
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Runs edit once the modal dialog is up, then closes it so ShowDialog returns.
+        /// </summary>
+        internal static void WhenShown(Form dialog, Action edit)
+        {
+            dialog.VisibleChanged += (s, e) =>
+            {
+                if (dialog.Visible)
+                    dialog.BeginInvoke((MethodInvoker)delegate { try { edit(); } finally { dialog.Close(); } });
+            };
         }
     }
 }

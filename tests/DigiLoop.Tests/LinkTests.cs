@@ -3,8 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Threading;
-using System.Windows.Forms;
-using DigiLoop.Properties;
 using FenviVio;
 using Xunit;
 
@@ -16,37 +14,12 @@ namespace DigiLoop.Tests
     /// </summary>
     public class LinkTests
     {
-        private static MainForm NewForm()
-        {
-            Settings.Default.AmpModel = "DL210";
-            Settings.Default.Autoconnect = false;
-            Settings.Default.UseUsb = false;
-            Settings.Default.PortName = "";
-            var form = new MainForm();
-            form.Show();
-            return form;
-        }
-
-        // Runs the window's messages until the condition holds or the time is up.
-        private static bool PumpUntil(Func<bool> condition, int timeoutMs = 5000)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.ElapsedMilliseconds > timeoutMs)
-                    return false;
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return true;
-        }
-
         [Fact]
         public void AmpButtonConnectsAndFramesPassBothWays()
         {
             // Mono's SerialPort opens a pseudo-terminal only with stubs/serialshim.so preloaded
-            // (build-and-test.sh does that); without it the open fails on CommPort's thread and
-            // takes the whole test run down, so the test stops here instead.
+            // (build-and-test.sh does that); without it the open fails and the link never opens,
+            // so the test says why here instead.
             Assert.Contains("serialshim.so", Environment.GetEnvironmentVariable("LD_PRELOAD") ?? "");
             string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
             string ampEnd = "/tmp/ttyLinkTestAmp" + tag, hostEnd = "/tmp/ttyLinkTestHost" + tag;
@@ -62,7 +35,7 @@ namespace DigiLoop.Tests
             FileStream peerIn = null, peerOut = null;
             try
             {
-                Assert.True(PumpUntil(() => File.Exists(ampEnd) && File.Exists(hostEnd)));
+                Assert.True(MainWindow.WaitFor(() => File.Exists(ampEnd) && File.Exists(hostEnd)));
                 peerIn = new FileStream(ampEnd, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1);
                 peerOut = new FileStream(ampEnd, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
                 var received = new StringBuilder();
@@ -85,28 +58,28 @@ namespace DigiLoop.Tests
                     peerOut.Flush();
                 };
 
-                form = NewForm();
+                form = MainWindow.Create("DL210");
                 form.appState.PortName = hostEnd;
                 form.tsbtAmp.PerformClick();
                 // The program opens the link and asks for the model; the peer is the model the
                 // window is built for, so the connect goes on to the state requests and the poll.
-                Assert.True(PumpUntil(() => peerGot("=gmodel!")));
+                Assert.True(MainWindow.WaitFor(() => peerGot("=gmodel!")));
                 peerSends("=rmodel:DL210!");
-                Assert.True(PumpUntil(() => form.ampStatusTimer.Enabled));
+                Assert.True(MainWindow.WaitFor(() => form.ampStatusTimer.Enabled));
                 Assert.True(form.ampInterface.IsOpen);
                 Assert.True(peerGot("=g1@ivol!"));
 
                 form.ampInterface.SetCommand("1", "ivol", -60);
-                Assert.True(PumpUntil(() => peerGot("=s1@ivol:-60!")));
+                Assert.True(MainWindow.WaitFor(() => peerGot("=s1@ivol:-60!")));
 
                 // An empty frame is dropped, and the frame after it still moves the fader.
                 Assert.NotEqual(-200, form.inputFaders[0].DeviceValue);
                 peerSends("=!=r1@ivol:-200!");
-                Assert.True(PumpUntil(() => form.inputFaders[0].DeviceValue == -200));
+                Assert.True(MainWindow.WaitFor(() => form.inputFaders[0].DeviceValue == -200));
 
                 // Amp again closes the link.
                 form.tsbtAmp.PerformClick();
-                Assert.True(PumpUntil(() => !form.ampInterface.IsOpen));
+                Assert.True(MainWindow.WaitFor(() => !form.ampInterface.IsOpen));
                 Assert.False(form.ampStatusTimer.Enabled);
             }
             finally
@@ -127,21 +100,21 @@ namespace DigiLoop.Tests
         [Fact]
         public void ReceivedFramesMoveControlsAndMalformedOnesAreDropped()
         {
-            var form = NewForm();
+            var form = MainWindow.Create("DL210");
             try
             {
                 form.RxMessageParser("X1@ivol:-200");
-                Assert.True(PumpUntil(() => form.inputFaders[0].DeviceValue == -200));
+                Assert.True(MainWindow.WaitFor(() => form.inputFaders[0].DeviceValue == -200));
 
                 // Without channels a frame is for every channel.
                 form.RxMessageParser("Xoname:Hall");
-                Assert.True(PumpUntil(() => Array.TrueForAll(form.outputUserNames, n => n.Name == "Hall")));
+                Assert.True(MainWindow.WaitFor(() => Array.TrueForAll(form.outputUserNames, n => n.Name == "Hall")));
 
                 // Two '@' drop the frame; a value that isn't a number fails on the receive thread,
                 // which goes on: later frames are still applied.
                 form.RxMessageParser("X1@2@ivol:-300");
                 form.RxMessageParser("X1@ivol:loud");
-                Assert.True(PumpUntil(() =>
+                Assert.True(MainWindow.WaitFor(() =>
                 {
                     form.RxMessageParser("X2@imute:1");
                     return form.inputMuteButtons[1].DeviceValue == 1;

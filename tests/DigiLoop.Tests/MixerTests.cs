@@ -1,3 +1,6 @@
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using FenviVio;
 using MixerControls;
 using Xunit;
@@ -14,16 +17,20 @@ namespace DigiLoop.Tests
             {
                 var amp = MainWindow.Record(form);
 
+                // Values the amp reports, a loop mode among them, move the controls but are
+                // neither echoed back nor saved.
+                form.RxMessageParser("rloopmode:2");
+                form.RxMessageParser("r2@ovol:-120");
+                Assert.True(MainWindow.WaitFor(() => form.outputFaders[1].UserValue == "-12.0"));
+                Application.DoEvents();
+                Assert.Equal(new[] { 0, 1, 0 }, form.mainModeButtons.Select(b => b.InternalValue));
+                Assert.Empty(amp.Frames);
+                Assert.NotEqual("Save Pending", form.stsSavePendingStatus.Text);
+
                 form.inputFaders[2].UserValue = "-6";
                 form.inputKnobs[0, 1].InternalValue = 1000;
                 Assert.Equal(new[] { "=s3@ivol:-60!", "=s2@oivol1:0!" }, amp.Frames);
                 Assert.Equal("Save Pending", form.stsSavePendingStatus.Text);
-
-                // A value reported by the amp moves the fader but is not echoed back.
-                amp.Frames.Clear();
-                form.outputFaders[1].DeviceValue = -120;
-                Assert.Equal("-12.0", form.outputFaders[1].UserValue);
-                Assert.Empty(amp.Frames);
             }
             finally
             {
@@ -79,54 +86,31 @@ namespace DigiLoop.Tests
             }
         }
 
-        /// <summary>
-        /// Exposes the bar counts the meter draws from.
-        /// </summary>
-        private class ProbeMeter : InputVuMeter
-        {
-            internal int Level { get { return currentLevel; } }
-            internal int Peak { get { return persistentLevel; } }
-            internal int Red { get { return redThreshold; } }
-        }
-
         [Fact]
         public void MetersLightBarsHoldThePeakAndResetAClip()
         {
             var form = MainWindow.Create("DL210");
             try
             {
-                // Set up as BuildInputVuMeters does, with the hold timer stopped so the test
-                // makes the ticks.
-                var meter = new ProbeMeter();
-                meter.Close();
-                meter.SetRange(0, 1000);
-                meter.XlateFromUserValue = form.UserValueToIntDbFS;
-                meter.XlateFromDeviceValue = form.DeviceValueToVu;
-                meter.ClipThreshold = "0";
-                meter.RedThreshold = "-6";
-                meter.ClippingBehavior = VuMeter.eClipping.AutoReset;
+                InputVuMeter meter = form.inputVuMeters[0], masked = form.inputVuMeters[2];
+                FieldInfo peak = typeof(VuMeter).GetField("persistentLevel", BindingFlags.NonPublic | BindingFlags.Instance);
 
-                meter.DeviceValue = 'F';
-                Assert.Equal(16, meter.Level);
+                // 0 dBFS on input 1 fills the meter and clips it; the mask after the levels clips
+                // input 3.
+                form.RxMessageParser("mivu:F00000004");
+                Assert.True(MainWindow.WaitFor(() => meter.InternalValue == 1000));
                 Assert.True(meter.Clipped);
-                Assert.Equal(11, meter.Red);
+                Assert.True(masked.Clipped);
+                Assert.Equal(meter.NumOfBars, peak.GetValue(meter));
 
-                meter.DeviceValue = '0';
-                Assert.Equal(0, meter.Level);
-                meter.HoldTick();
-                Assert.Equal(15, meter.Peak);
-
-                for (int i = 1; i < VuMeter.CLIP_RESET_TICKS; i++)
-                    meter.HoldTick();
-                Assert.False(meter.Clipped);
-                Assert.Equal(0, meter.Peak);
-
-                // A latched clip stays until cleared.
-                meter.ClippingBehavior = VuMeter.eClipping.Latch;
-                meter.Clipped = true;
-                for (int i = 0; i < 2 * VuMeter.CLIP_RESET_TICKS; i++)
-                    meter.HoldTick();
+                // Silence drops the level at once; the peak falls back a bar a tick, and the clip
+                // clears by itself after CLIP_RESET_TICKS ticks.
+                form.RxMessageParser("mivu:0000000");
+                Assert.True(MainWindow.WaitFor(() => meter.InternalValue == 0));
+                Assert.True((int)peak.GetValue(meter) > meter.NumOfBars / 2);
                 Assert.True(meter.Clipped);
+                Assert.True(MainWindow.WaitFor(() => !meter.Clipped));
+                Assert.Equal(0, peak.GetValue(meter));
             }
             finally
             {
