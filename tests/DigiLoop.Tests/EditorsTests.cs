@@ -48,9 +48,7 @@ namespace DigiLoop.Tests
 
                 // Once the editor is closed, what the amp reports for a channel is kept again.
                 form.RxMessageParser("r3@ieqb:60");
-                for (int i = 0; i < 100 && fx[2].eqGainBase != 240; i++)
-                    System.Threading.Thread.Sleep(20);
-                Assert.Equal(240, fx[2].eqGainBase);
+                Assert.True(MainWindow.WaitFor(() => fx[2].eqGainBase == 240));
             }
             finally
             {
@@ -95,8 +93,8 @@ namespace DigiLoop.Tests
             var form = MainWindow.Create("DL210");
             try
             {
-                // Mic 1 (input 3) is switched to MIC while disconnected; on connecting the amp reports
-                // its type 3, then a fader, which marks the reports as applied.
+                // Mic 1 (input 3) is switched to MIC while disconnected; on connecting the amp
+                // reports its type 3, then a fader, which marks the reports as applied.
                 Click(form.inputTypeButtons[2]);
                 form.RxMessageParser("r3@itype:3");
                 form.RxMessageParser("r3@ivol:-200");
