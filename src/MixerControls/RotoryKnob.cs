@@ -259,9 +259,9 @@ namespace MixerControls
                             // around, so that crossing the left side does not read as a nearly
                             // full turn.
                             if (lastAngle > Math.PI / 2f && angle < -Math.PI / 2f)
-                                deltaAngle = angle + (Math.PI - angle) + (angle + Math.PI);
+                                deltaAngle = (Math.PI - lastAngle) + (angle + Math.PI);
                             else if (lastAngle < -Math.PI / 2f && angle > Math.PI / 2f)
-                                deltaAngle = angle - Math.PI - (Math.PI - angle);
+                                deltaAngle = -(lastAngle + Math.PI) - (Math.PI - angle);
                             else
                                 deltaAngle = angle - lastAngle;
     
@@ -296,8 +296,9 @@ namespace MixerControls
             base.OnMouseUp(p, e);
             
             // The multiplier goes back to its default after every drag, so any larger setting
-            // lasts for one gesture only.
+            // lasts for one gesture only. The next circular drag starts its turn afresh.
             mouseMultiplier = DEFAULT_MOUSE_MULTIPLIER;
+            lastAngle = double.NaN;
             RenderRequest();
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -53,6 +54,41 @@ namespace DigiLoop.Tests
                 }
                 Assert.Equal("-6.0", form.inputFaders[0].UserValue);
                 Assert.Equal(1, form.inputMuteButtons[0].InternalValue);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void ACircularDragTurnsAKnobByTheAngleSweptAndEachDragStartsAfresh()
+        {
+            var form = MainWindow.Create("DL210");
+            try
+            {
+                RotoryKnob knob = form.inputKnobs[2, 0];
+                knob.AdjustType = ControlAdjustType.Circular;
+                knob.InternalValue = 500;
+                Func<double, System.Drawing.Point> at = degrees => new System.Drawing.Point(
+                    knob.Location.X + (int)Math.Round(100 * Math.Cos(degrees * Math.PI / 180)),
+                    knob.Location.Y + (int)Math.Round(100 * Math.Sin(degrees * Math.PI / 180)));
+                var press = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
+
+                // About 20 degrees across the left side, where the angle wraps from +180 to -180,
+                // turns the knob by about 20/90 of its range.
+                knob.OnMouseDown(at(170), press);
+                knob.OnMouseMove(at(170));
+                knob.OnMouseMove(at(-170));
+                int turned = knob.InternalValue;
+                knob.OnMouseUp(at(-170), press);
+                Assert.InRange(500 - turned, 200, 240);
+
+                // A new drag starts from where the last one left the knob.
+                knob.OnMouseDown(at(90), press);
+                knob.OnMouseMove(at(90));
+                Assert.Equal(turned, knob.InternalValue);
+                knob.OnMouseUp(at(90), press);
             }
             finally
             {
