@@ -532,8 +532,9 @@ namespace FenviVio
                     if (this.pageScale < 2.0)
                         this.pageScale /= Control.ModifierKeys == Keys.Control ? 15.0f / 16.0f : 7.0f / 8.0f;
                 }
-                // Scales within 8% of 1.0 snap to exactly 1.0.
-                if ((this.pageScale >= 0.92f) && (this.pageScale <= 1.08f))
+                // Scales within 4% of 1.0 snap to exactly 1.0, so a Control step from 1.0 (15/16) is
+                // kept.
+                if ((this.pageScale >= 0.96f) && (this.pageScale <= 1.04f))
                 {
                     this.pageScale = 1.0f;
                 }
@@ -975,7 +976,8 @@ namespace FenviVio
             // In Phased Array A+B, the level knob also sets A's calibration on channel 1.
             if (parent.mainModeButtons[1].InternalValue == 1 && calPhasedArrayButton.InternalValue == 2)  // "Phased Array" selected and "A+B" selected
             {
-                this.OutputCalibrationLevelA = Convert.ToDouble(this.calVolumeKnob.UserValue);
+                // At the bottom of its travel the knob reads -INF, which is taken as the -96 dB floor.
+                this.OutputCalibrationLevelA = this.calVolumeKnob.UserValue == @"-INF" ? -96.0 : Convert.ToDouble(this.calVolumeKnob.UserValue);
                 parent.ampInterface.SetCommand("1", "ocal", (int)(this.OutputCalibrationLevelA * 10));
             }
             // Index + 1 is written in hex as the channel, so index 0 is "1". DeviceValue is in
@@ -986,16 +988,17 @@ namespace FenviVio
         internal void OffsetControlValueChanged(MixerControl sender)
         {
             double uval;
-            if (sender.UserValue == @"-INF")
+            if (calVolumeKnob.UserValue == @"-INF")
             {
                 uval = -96.0;
             }
             else
             {
-                uval = Convert.ToDouble(sender.UserValue);
+                uval = Convert.ToDouble(calVolumeKnob.UserValue);
             }
-            // Recomputes B from the two knobs. The stored offset is always B - A.
-            this.OutputCalibrationLevelA = Convert.ToDouble(calVolumeKnob.UserValue);
+            // Recomputes B from the two knobs, with a level knob at -INF taken as -96 dB. The
+            // stored offset is always B - A.
+            this.OutputCalibrationLevelA = uval;
             this.OutputCalibrationLevelB = OutputCalibrationLevelA + Convert.ToDouble(calVolumeOffsetKnob.UserValue);
             this.OutputCalibrationOffset = OutputCalibrationLevelB - OutputCalibrationLevelA;
 

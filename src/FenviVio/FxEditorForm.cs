@@ -235,7 +235,7 @@ namespace FenviVio
                 }
                 // Snapping near unity lets mixed steps return to exact 1:1. For example, 0.8789 /
                 // 0.875 = 1.0045, which snaps to 1.0.
-                if (pageScale >= 0.92f && pageScale <= 1.08f)
+                if (pageScale >= 0.96f && pageScale <= 1.04f)
                     pageScale = 1.0f;
 
                 pageOffset = PageOffsetFromCL(e.Location, pt);

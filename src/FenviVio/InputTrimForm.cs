@@ -474,9 +474,9 @@ namespace FenviVio
 					}
 				}
 
-				// Any scale that lands within 8% of 1.0 snaps to exactly 1.0. A plain step from
-				// 1.0 gives 0.875, which is outside that window.
-				if (pageScale >= 0.92 && pageScale <= 1.08)
+				// Any scale that lands within 4% of 1.0 snaps to exactly 1.0. A step from 1.0
+				// gives 0.875, or 0.9375 with Ctrl, both outside that window.
+				if (pageScale >= 0.96 && pageScale <= 1.04)
 				{
 					pageScale = 1.0f;
 				}
@@ -639,6 +639,26 @@ namespace FenviVio
 			{
 				partition.OnDoubleClick(where, e);
 			}
+		}
+
+		private void cmiCopy_Click(object sender, EventArgs e)
+		{
+			// Copies the FX settings of the input shown here: the FX editor takes them from
+			// ampState and, with the menu item as sender, writes them to the copy buffer.
+			parent.inputFxEditor.LoadControlValues(trimGainKnob, parent.ampState.inputFxControls);
+			parent.inputFxEditor.SaveControlValues(sender, parent.ampState.inputFxControls);
+			parent.fxCopyBuffType = MainForm.eFxCopyBuffType.Input;
+			cmiPaste.Enabled = true;
+		}
+
+		private void cmiPaste_Click(object sender, EventArgs e)
+		{
+			// Puts the copy buffer on the input shown here through the FX editor, sends it all and
+			// keeps it in ampState.
+			parent.inputFxEditor.LoadControlValues(trimGainKnob, parent.ampState.inputFxControls);
+			parent.inputFxEditor.LoadControlValues(sender, parent.ampState.inputFxControls);
+			parent.inputFxEditor.SendAllValues();
+			parent.inputFxEditor.SaveControlValues(trimGainKnob, parent.ampState.inputFxControls);
 		}
 
 		#endregion
@@ -1018,6 +1038,7 @@ namespace FenviVio
 			this.cmiCopy.Size = new System.Drawing.Size(253, 38);
 			this.cmiCopy.Text = "Copy";
 			this.cmiCopy.ToolTipText = "Copy these FX settings";
+			this.cmiCopy.Click += new System.EventHandler(this.cmiCopy_Click);
 			// 
 			// cmiPaste
 			// 
@@ -1027,6 +1048,7 @@ namespace FenviVio
 			this.cmiPaste.Size = new System.Drawing.Size(253, 38);
 			this.cmiPaste.Text = "Paste";
 			this.cmiPaste.ToolTipText = "Paste last copied FX settings";
+			this.cmiPaste.Click += new System.EventHandler(this.cmiPaste_Click);
 			// 
 			// ssMain
 			// 

@@ -483,7 +483,7 @@ namespace FenviVio
                 {
                     loopBName += "Warning";
                 }
-                else if (((appState.AmpModel == AppState.eAmpModel.DL205) || (appState.AmpModel == AppState.eAmpModel.DL207)) && (ampLoopBStatus == 2))
+                else if (((appState.AmpModel == AppState.eAmpModel.DL205) || (appState.AmpModel == AppState.eAmpModel.DL207)) && (ampLoopBStatus == 3))
                 {
                     loopBName += "Warning";
                 }

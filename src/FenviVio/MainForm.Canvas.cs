@@ -285,7 +285,7 @@ namespace FenviVio
             {
                 view.pageScale /= step;
             }
-            if (view.pageScale >= 0.92f && view.pageScale <= 1.08f)
+            if (view.pageScale >= 0.96f && view.pageScale <= 1.04f)
                 view.pageScale = 1.0f;
 
             view.pageOffset = new PointF(e.Location.X - pt.X * view.pageScale, e.Location.Y - pt.Y * view.pageScale);

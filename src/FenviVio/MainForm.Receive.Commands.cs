@@ -1538,9 +1538,8 @@ namespace FenviVio
 							// present, so the Dante inputs are disabled.
 							if (NetworkInfo.DanteMacAddress == "FF:FF:FF:FF:FF:FF")
 							{ // disable all Dante inputs
-								// Here j indexes inputs directly, starting at 0. It is bounded by
-								// the length of the channel string, not by the number of inputs.
-								for (int j = 0; j < msg.channels.Length; j++)
+								// Here j indexes inputs directly, starting at 0, over every input.
+								for (int j = 0; j < inputChannelType.Length; j++)
 								{
 									if (inputChannelType[j] == eInputChannelTypes.Digital)
 									{

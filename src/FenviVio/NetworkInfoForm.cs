@@ -401,6 +401,8 @@ namespace FenviVio {
           textBoxMLMHostName.Text = AssignedMLMIP;
         }
       } 
+      // A form closed after ShowDialog is only hidden, so it is disposed here.
+      networkConfigForm.Dispose();
     }
 
     // This method is called by Win Forms to clean up any resources

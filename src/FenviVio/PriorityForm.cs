@@ -368,9 +368,9 @@ namespace FenviVio
 
                 }
 
-                // Snaps anything within 8% of 1:1 back to exactly 1.0, so float drift from
+                // Snaps anything within 4% of 1:1 back to exactly 1.0, so float drift from
                 // repeated multiply and divide cannot leave the page at 0.9999.
-                if (pageScale >= 0.92f && pageScale <= 1.08f)
+                if (pageScale >= 0.96f && pageScale <= 1.04f)
                 {
                     pageScale = 1.0f;
                 }

@@ -732,8 +732,9 @@ namespace FenviVio
             // Retry this attempt if required
             for (uint i = 0; i < c_nFeatureReportRetries; i++)
             {
-                // Only the ID plus the given data is sent, not the full buffer.
-                bSuccess = Api.HidD_SetFeature(deviceHandle, ref sendBuffer[0], nData.Length + 1);
+                // The whole report is sent, ID and data padded to the feature report's length, as
+                // HidD_SetFeature asks.
+                bSuccess = Api.HidD_SetFeature(deviceHandle, ref sendBuffer[0], sendBuffer.Length);
                 nError = Marshal.GetLastWin32Error();
                 if (bSuccess) break;
                 nError = Marshal.GetLastWin32Error();
@@ -775,7 +776,9 @@ namespace FenviVio
                 bSuccess = Api.WriteFile(this.deviceHandle, gchSendBuffer.AddrOfPinnedObject(), (uint)sendBuffer.Length, out lpNumberOfBytesWritten, nativeOverlapped);
                 if (bSuccess)
                 {
-                    break;
+                    // The handle is bound to the thread pool, so a write done at once still
+                    // queues its completion; it is waited for before the overlapped is freed.
+                    this.outputReportComplete.WaitOne();
                 }
                 else
                 {
@@ -787,18 +790,26 @@ namespace FenviVio
                         if (this.outputReportComplete.WaitOne(100))
                         {
                             bSuccess = true;
-                            break;
                         }
                         else
                         {
                             Console.WriteLine("USB SendOutputReport: Timeout waiting for asynchronous write!");
+                            // The write is cancelled and its completion waited for, so the kernel
+                            // is done with the buffer and overlapped before they are freed.
+                            Api.CancelIo(this.deviceHandle);
+                            this.outputReportComplete.WaitOne();
                         }
                     }
-                    // Cleanup runs only for a failed attempt. The pinned buffer and overlapped of
-                    // a successful attempt are not released here.
-                    if (gchSendBuffer.IsAllocated) gchSendBuffer.Free();
-                    Overlapped.Unpack(nativeOverlapped);
-                    Overlapped.Free(nativeOverlapped);
+                }
+                // Every attempt releases its pinned buffer, overlapped and event once the write is
+                // over.
+                if (gchSendBuffer.IsAllocated) gchSendBuffer.Free();
+                Overlapped.Unpack(nativeOverlapped);
+                Overlapped.Free(nativeOverlapped);
+                this.outputReportComplete.Dispose();
+                if (bSuccess)
+                {
+                    break;
                 }
             }
 
@@ -820,8 +831,8 @@ namespace FenviVio
         }
 
         /// <summary>
-        /// outputReportComplete is replaced on each attempt, so a late completion from an earlier
-        /// attempt signals the current event.
+        /// Each attempt waits for its own write's completion before the next one starts, so this
+        /// always signals the current attempt's event.
         /// </summary>
         public unsafe void SendOutputReportCompletionCallback(uint errorCode, uint numBytes, NativeOverlapped* pOVERLAP)
         {
@@ -902,7 +913,7 @@ namespace FenviVio
 
                     // Now we are ready to display the path name of the HID device
                     // *	Build the path name by traversing the structures
-                    IntPtr pDevicePathName = new IntPtr((ptrSP_DEVICE_INTERFACE_DETAIL_DATA.ToInt32() + 4));
+                    IntPtr pDevicePathName = new IntPtr((ptrSP_DEVICE_INTERFACE_DETAIL_DATA.ToInt64() + 4));
                     usbDevicePathNames.Add(Marshal.PtrToStringAuto(pDevicePathName));
 
                     // Clean up the unmanaged memory allocations

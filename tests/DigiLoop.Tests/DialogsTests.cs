@@ -87,6 +87,44 @@ namespace DigiLoop.Tests
             }
         }
 
+        [Fact]
+        public void CalibrationLevelKnobAtMinusInfSendsTheFloorForBothLoops()
+        {
+            var form = MainWindow.Create("DL210");
+            var amp = MainWindow.Record(form);
+            try
+            {
+                // Phased Array opens calibration on A+B, where the level knob also sets loop A.
+                form.mainModeButtons[1].InternalValue = 1;
+                CalibrationForm calibration = form.calibrationForm;
+                Exception error = null;
+                MainWindow.WhenShown(calibration, () =>
+                {
+                    try
+                    {
+                        calibration.calVolumeKnob.InternalValue = 0;
+                        calibration.calVolumeOffsetKnob.InternalValue = 40;
+                    }
+                    catch (Exception e)
+                    {
+                        error = e;
+                    }
+                });
+
+                Tool(form, "tsbtCalibrate").PerformClick();
+
+                Assert.Null(error);
+                Assert.Equal("-INF", calibration.calVolumeKnob.UserValue);
+                // -INF is the -96 dB floor; B is 0.5 dB above it.
+                Assert.Contains("=s1@ocal:-960!", amp.Frames);
+                Assert.Contains("=s2@ocal:-955!", amp.Frames);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
         [Theory]
         [InlineData("DL205", "Loop: ", "Warning")]
         [InlineData("DL207", "Loop A: ", "Warning")]
@@ -104,6 +142,11 @@ namespace DigiLoop.Tests
                 Assert.Equal(label + "Warning" + loopB, Status(form, label + "Warning" + loopB, "r1@looptest:1", "ramp1:2"));
                 Assert.Equal(label + "Power Save" + loopB, Status(form, label + "Power Save" + loopB, "ramp1:1"));
                 Assert.Equal(label + onCode3 + loopB, Status(form, label + onCode3 + loopB, "ramp1:3"));
+                if (model == "DL207")
+                {
+                    // Loop B warns on status 3 as loop A does.
+                    Assert.Equal("Loop A: OK\r\nLoop B: Warning", Status(form, "Loop A: OK\r\nLoop B: Warning", "ramp1:0", "ramp2:3"));
+                }
                 if (model == "DL210")
                 {
                     // DL210 warns from the staamp flags instead: over 100 C for loop A, over 125 C for B.

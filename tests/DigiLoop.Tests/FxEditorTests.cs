@@ -89,6 +89,16 @@ namespace DigiLoop.Tests
                 Assert.Contains("=s2@icprat1:40!", amp.Frames);
                 Assert.Contains("=s2@ihpf:3!", amp.Frames);
                 Assert.DoesNotContain(amp.Frames, f => f.StartsWith("=s1@"));
+
+                // The trim editor's menu copies and pastes the FX settings of the input it shows.
+                var trim = form.inputTrimEditor;
+                form.ampState.inputFxControls[2].eqGainMid1 = -120;
+                trim.LoadControlValues(form.inputTrimButtons[2], form.ampState.inputTrimValues, form.ampState.inputTrimTypes);
+                Click(trim, "cmiCopy");
+                trim.LoadControlValues(form.inputTrimButtons[3], form.ampState.inputTrimValues, form.ampState.inputTrimTypes);
+                Click(trim, "cmiPaste");
+                Assert.Equal(-120, form.ampState.inputFxControls[3].eqGainMid1);
+                Assert.Contains("=s4@ieq1:-30!", amp.Frames);
             }
             finally
             {

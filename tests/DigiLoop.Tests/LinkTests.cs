@@ -59,6 +59,15 @@ namespace DigiLoop.Tests
                 };
 
                 form = MainWindow.Create("DL210");
+                // A port that isn't there is reported closed; once the connect has given up, the
+                // next click opens the right one.
+                string missing = "/tmp/ttyLinkTestMissing" + tag;
+                form.appState.PortName = missing;
+                form.tsbtAmp.PerformClick();
+                Assert.True(MainWindow.WaitFor(() => form.stsCommStatus.Text == missing + "  Closed"));
+                MainWindow.WaitFor(() => false, MainForm.LINK_OPEN_TIMEOUT_MS + 500);
+                Assert.False(form.ampInterface.IsOpen);
+
                 form.appState.PortName = hostEnd;
                 form.tsbtAmp.PerformClick();
                 // The program opens the link and asks for the model; the peer is the model the
