@@ -185,7 +185,8 @@ namespace FenviVio
         internal Cursor panCursor;
 
         internal enum eFxCopyBuffType { Input, Output};
-        internal eFxCopyBuffType fxCopyBuffType;
+        // Null until FX settings are copied, so Paste is offered only after a Copy.
+        internal eFxCopyBuffType? fxCopyBuffType;
         internal AmpState.FxControlValues fxCopyBuffer = new AmpState.FxControlValues();
         internal string AmpStateFilename = "DigiLoop.cfg";
 
