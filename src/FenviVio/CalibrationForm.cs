@@ -517,6 +517,7 @@ namespace FenviVio
             // Must be computed with the scale from before the zoom, so that PageOffsetFromCL can
             // pin the same point.
             Point logicalLocation = this.ClientToLogical(e.Location);
+            float startScale = this.pageScale;
             if ((Control.ModifierKeys == Keys.None) || (Control.ModifierKeys == Keys.Control))
             {
                 if (e.Delta < 0)
@@ -532,9 +533,9 @@ namespace FenviVio
                     if (this.pageScale < 2.0)
                         this.pageScale /= Control.ModifierKeys == Keys.Control ? 15.0f / 16.0f : 7.0f / 8.0f;
                 }
-                // Scales within 4% of 1.0 snap to exactly 1.0, so a Control step from 1.0 (15/16) is
-                // kept.
-                if ((this.pageScale >= 0.96f) && (this.pageScale <= 1.04f))
+                // Scales within 8% of 1.0 snap to exactly 1.0, except a step away from 1.0: a
+                // Control step from 1.0 (15/16) lands inside that window.
+                if ((this.pageScale >= 0.92f) && (this.pageScale <= 1.08f) && (startScale != 1.0f))
                 {
                     this.pageScale = 1.0f;
                 }

@@ -212,6 +212,7 @@ namespace FenviVio
 			// The logical point is taken before the scale changes so that PageOffsetFromCL can
 			// keep it under the cursor afterwards.
 			Point pt = ClientToLogical(e.Location);
+            float startScale = pageScale;
 
             const float zoomIncrement = 0.875f;
             const float zoomIncrCtrl = 0.9375f;
@@ -234,8 +235,9 @@ namespace FenviVio
                     pageScale /= (ModifierKeys == Keys.Control) ? zoomIncrCtrl : zoomIncrement;
                 }
                 // Snapping near unity lets mixed steps return to exact 1:1. For example, 0.8789 /
-                // 0.875 = 1.0045, which snaps to 1.0.
-                if (pageScale >= 0.96f && pageScale <= 1.04f)
+                // 0.875 = 1.0045, which snaps to 1.0. A step away from 1.0 is kept, as a Ctrl step
+                // from 1.0 lands inside the window.
+                if (pageScale >= 0.92f && pageScale <= 1.08f && startScale != 1.0f)
                     pageScale = 1.0f;
 
                 pageOffset = PageOffsetFromCL(e.Location, pt);

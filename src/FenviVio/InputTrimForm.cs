@@ -453,6 +453,7 @@ namespace FenviVio
 			// Taken before pageScale changes, so that the logical point under the pointer can be
 			// pinned below.
 			Point where = ClientToLogical(e.Location);
+			float startScale = pageScale;
 
 			if (Control.ModifierKeys == Keys.None || Control.ModifierKeys == Keys.Control)
 			{
@@ -474,9 +475,10 @@ namespace FenviVio
 					}
 				}
 
-				// Any scale that lands within 4% of 1.0 snaps to exactly 1.0. A step from 1.0
-				// gives 0.875, or 0.9375 with Ctrl, both outside that window.
-				if (pageScale >= 0.96 && pageScale <= 1.04)
+				// Any scale that lands within 8% of 1.0 snaps to exactly 1.0, except a step away
+				// from 1.0: a plain step gives 0.875, outside that window, but a Ctrl step gives
+				// 0.9375, inside it.
+				if (pageScale >= 0.92 && pageScale <= 1.08 && startScale != 1.0f)
 				{
 					pageScale = 1.0f;
 				}

@@ -275,6 +275,7 @@ namespace FenviVio
             // The logical point under the cursor stays under it after the zoom step.
             Point pt = ClientToLogical(e.Location);
             AppState.View view = appState.currentView;
+            float startScale = view.pageScale;
             float step = (ModifierKeys == Keys.Control) ? 0.9375f : 0.875f;
             if (e.Delta < 0)
             {
@@ -285,7 +286,8 @@ namespace FenviVio
             {
                 view.pageScale /= step;
             }
-            if (view.pageScale >= 0.96f && view.pageScale <= 1.04f)
+            // Near 1:1 snaps to it, except a step away from 1:1, as a Ctrl step lands inside.
+            if (view.pageScale >= 0.92f && view.pageScale <= 1.08f && startScale != 1.0f)
                 view.pageScale = 1.0f;
 
             view.pageOffset = new PointF(e.Location.X - pt.X * view.pageScale, e.Location.Y - pt.Y * view.pageScale);

@@ -343,6 +343,7 @@ namespace FenviVio
             // under the cursor. Example: cursor at client 100, offset 0, scale 1 gives logical
             // 100; after a step to 0.875 the offset becomes 100 - 87.5 = 12.5.
             Point pp = ClientToLogical(e.Location);
+            float startScale = pageScale;
 
             // Only no modifier or Ctrl alone zooms; with Shift, Alt or any combination the wheel
             // is ignored.
@@ -368,9 +369,10 @@ namespace FenviVio
 
                 }
 
-                // Snaps anything within 4% of 1:1 back to exactly 1.0, so float drift from
-                // repeated multiply and divide cannot leave the page at 0.9999.
-                if (pageScale >= 0.96f && pageScale <= 1.04f)
+                // Snaps anything within 8% of 1:1 back to exactly 1.0, so float drift from
+                // repeated multiply and divide cannot leave the page at 0.9999. A step away from
+                // 1:1 is kept, as a Ctrl step from it lands inside that window.
+                if (pageScale >= 0.92f && pageScale <= 1.08f && startScale != 1.0f)
                 {
                     pageScale = 1.0f;
                 }
