@@ -977,8 +977,8 @@ namespace FenviVio
             // In Phased Array A+B, the level knob also sets A's calibration on channel 1.
             if (parent.mainModeButtons[1].InternalValue == 1 && calPhasedArrayButton.InternalValue == 2)  // "Phased Array" selected and "A+B" selected
             {
-                // At the bottom of its travel the knob reads -INF, which is taken as the -96 dB floor.
-                this.OutputCalibrationLevelA = this.calVolumeKnob.UserValue == @"-INF" ? -96.0 : Convert.ToDouble(this.calVolumeKnob.UserValue);
+                // The knob's device value is in tenths of a dB, with -INF as the -96 dB floor.
+                this.OutputCalibrationLevelA = this.calVolumeKnob.DeviceValue / 10.0;
                 parent.ampInterface.SetCommand("1", "ocal", (int)(this.OutputCalibrationLevelA * 10));
             }
             // Index + 1 is written in hex as the channel, so index 0 is "1". DeviceValue is in

@@ -1,24 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using MixerControls;
 using Xunit;
 
 namespace DigiLoop.Tests
 {
     public class EditorsTests
     {
-        // A left press and release on the button's centre, as the canvas delivers them.
-        static void Click(MixerControl button)
-        {
-            Point p = new Point(button.Boundary.X + button.Boundary.Width / 2, button.Boundary.Y + button.Boundary.Height / 2);
-            var e = new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0);
-            button.OnMouseDown(p, e);
-            button.OnMouseUp(p, e);
-        }
-
         [Fact]
         public void InputFxButtonOpensTheClickedChannelAndSavesEditsBack()
         {
@@ -37,8 +26,8 @@ namespace DigiLoop.Tests
                     form.inputFxEditor.eqGainBaseKnob.InternalValue += 80;
                 });
 
-                Click(form.inputFxButtons[2]);
-                Click(form.inputFxButtons[5]);
+                MainWindow.Click(form.inputFxButtons[2]);
+                MainWindow.Click(form.inputFxButtons[5]);
 
                 Assert.Equal(new[] { "Lectern=40", "Stage=-120" }, seen);
                 Assert.Equal(120, fx[2].eqGainBase);
@@ -95,7 +84,7 @@ namespace DigiLoop.Tests
             {
                 // Mic 1 (input 3) is switched to MIC while disconnected; on connecting the amp
                 // reports its type 3, then a fader, which marks the reports as applied.
-                Click(form.inputTypeButtons[2]);
+                MainWindow.Click(form.inputTypeButtons[2]);
                 form.RxMessageParser("r3@itype:3");
                 form.RxMessageParser("r3@ivol:-200");
                 Assert.True(MainWindow.WaitFor(() => form.inputFaders[2].DeviceValue == -200));
@@ -107,7 +96,7 @@ namespace DigiLoop.Tests
                     selector = form.inputTrimEditor.trimMicInputTypeButton.InternalValue;
                 });
 
-                Click(form.inputTrimButtons[2]);
+                MainWindow.Click(form.inputTrimButtons[2]);
 
                 Assert.Equal(1, form.inputTypeButtons[2].InternalValue);
                 Assert.Equal(3, form.ampState.inputTrimTypes[2]);

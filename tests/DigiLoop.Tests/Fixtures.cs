@@ -82,6 +82,17 @@ namespace DigiLoop.Tests
         }
 
         /// <summary>
+        /// A left press and release on the control's centre, as the canvas delivers them.
+        /// </summary>
+        internal static void Click(MixerControls.MixerControl control)
+        {
+            var p = new System.Drawing.Point(control.Boundary.X + control.Boundary.Width / 2, control.Boundary.Y + control.Boundary.Height / 2);
+            var e = new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0);
+            control.OnMouseDown(p, e);
+            control.OnMouseUp(p, e);
+        }
+
+        /// <summary>
         /// Runs edit once the modal dialog is up, then closes it so ShowDialog returns.
         /// </summary>
         internal static void WhenShown(Form dialog, Action edit)

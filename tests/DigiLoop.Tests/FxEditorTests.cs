@@ -74,9 +74,7 @@ namespace DigiLoop.Tests
 
                 // Before anything is copied the editor opens with nothing to paste.
                 MainWindow.WhenShown(editor, () => Click(editor, "cmiPaste"));
-                var at = new System.Drawing.Point(form.inputFxButtons[0].Boundary.X + 1, form.inputFxButtons[0].Boundary.Y + 1);
-                form.inputFxButtons[0].OnMouseDown(at, new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
-                form.inputFxButtons[0].OnMouseUp(at, new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
+                MainWindow.Click(form.inputFxButtons[0]);
                 Assert.Empty(amp.Frames);
 
                 var first = form.ampState.inputFxControls[0];

@@ -45,13 +45,8 @@ namespace DigiLoop.Tests
             var form = MainWindow.Create("DL107");
             try
             {
-                foreach (MixerControl control in new MixerControl[] { form.inputFaders[0], form.inputMuteButtons[0] })
-                {
-                    var at = new System.Drawing.Point(control.Boundary.X + control.Boundary.Width / 2, control.Boundary.Y + control.Boundary.Height / 2);
-                    var click = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, at.X, at.Y, 0);
-                    control.OnMouseDown(at, click);
-                    control.OnMouseUp(at, click);
-                }
+                MainWindow.Click(form.inputFaders[0]);
+                MainWindow.Click(form.inputMuteButtons[0]);
                 Assert.Equal("-6.0", form.inputFaders[0].UserValue);
                 Assert.Equal(1, form.inputMuteButtons[0].InternalValue);
             }
