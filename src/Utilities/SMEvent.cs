@@ -29,13 +29,14 @@ namespace Utilities
                 evnt.Reset();
             }
 
-            do
+            // The flags are checked before each wait, so flags already collected end it at once.
+            while ((signals & flags) == 0 && timedout)
             {
                 // WaitOne returns false on timeout, so "timedout" is true while signals keep
                 // arriving; the loop goes back to waiting when a Set() brought none of the wanted
                 // flags.
                 timedout = evnt.WaitOne(msTimeout);
-            } while ((signals & flags) == 0 && timedout);
+            }
 
             if (!timedout)
                 return this.timeoutFlag;
@@ -57,10 +58,10 @@ namespace Utilities
                 evnt.Reset();
                 }
 
-            do
+            while ((signals & flags) != flags && timedout)
             {
                 timedout = evnt.WaitOne(msTimeout);
-            } while ((signals & flags) != flags && timedout);
+            }
 
             // True means every requested flag was seen; false means the timeout passed first.
             return timedout;
@@ -73,13 +74,13 @@ namespace Utilities
 
         private void SetSignal(uint flags)
         {
-            signals = signals | flags;
+            lock (evnt) signals = signals | flags;  // Atomic, so flags set at once by two threads are both kept.
             evnt.Set();             // If multi-threaded, the flags are used as a group.
         }
 
         private void ResetSignal(uint flags)
         {
-            signals = signals & ~flags;
+            lock (evnt) signals = signals & ~flags;
         }
 
         public void Dispose()

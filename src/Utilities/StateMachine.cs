@@ -170,9 +170,9 @@ namespace Utilities
                 {
                     serviceInterval = value;
 
-                    // Before the first pass the worker is not yet waiting, so the handle is only
-                    // signalled once the machine has run at least once.
-                    if (serviceInterval >= 0 && firstPass == false)
+                    // Signalled before the first pass too, so a worker suspended before it runs
+                    // wakes on Resume.
+                    if (serviceInterval >= 0)
                         waitHandle.Set();       // Make sure the worker thread is awake.
 
                     // A negative interval suspends the worker: it blocks in WaitOne until a
@@ -313,7 +313,7 @@ namespace Utilities
                  return;
 
              // There's an Abort State, so let it update the UI if it wants, then notify when done.
-             if (!abortState.Equals(default(T)))
+             if (!Equals(abortState, default(T)))
              {
                  // The handlers are replaced with no-ops so the abort pass does not call back into
                  // subscribers that may be shutting down.
@@ -336,6 +336,8 @@ namespace Utilities
              workerThread.Abort();
              workerThread.Join();
              workerThread = null;
+             waitHandle.Close();
+             threadAbortEvent.Close();
          }
 
 
@@ -399,18 +401,18 @@ namespace Utilities
             {
                 // EnteringState is true only on the pass where state differs from nextState, so
                 // StateProcessor can run entry code once.
-                enteringState = !state.Equals(nextState);
+                enteringState = !Equals(state, nextState);
 
                 if (enteringState)                          // Notify implementor.
                 {
                     // When state was cleared by ReenterState, lastState becomes the re-entered
                     // state itself instead of default.
-                    lastState = !state.Equals(default(T)) 
+                    lastState = !Equals(state, default(T)) 
                                     ? state : nextState;
 
                     // The transition event fires on the first pass and on real state changes, but
                     // not on a re-entry forced by ReenterState.
-                    if (!state.Equals (default (T)) || firstPass)
+                    if (!Equals(state, default(T)) || firstPass)
                     {
                         state = nextState;
                         StateTransitionEvent(this, nextState);

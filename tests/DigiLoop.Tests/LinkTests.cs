@@ -106,6 +106,39 @@ namespace DigiLoop.Tests
             }
         }
 
+        /// <summary>
+        /// The links' state machine over a class of states, which StateMachine allows.
+        /// </summary>
+        class Machine : Utilities.StateMachine<string>
+        {
+            internal readonly ManualResetEventSlim Entered = new ManualResetEventSlim();
+
+            protected override void StateProcessor()
+            {
+                if (EnteringState && State == "open")
+                    Entered.Set();
+            }
+        }
+
+        [Fact]
+        public void AStateMachineSuspendedBeforeItsFirstPassRunsOnResumeAndIsDisposed()
+        {
+            // Suspended before Run, as a link may be, and with states that start out null.
+            var machine = new Machine();
+            machine.Suspend(null);
+            machine.Run("open");
+            try
+            {
+                machine.Resume();
+                Assert.True(machine.Entered.Wait(2000));
+            }
+            finally
+            {
+                // No AbortState: Dispose stops the worker at once.
+                machine.Dispose();
+            }
+        }
+
         [Fact]
         public void ReceivedFramesMoveControlsAndMalformedOnesAreDropped()
         {
