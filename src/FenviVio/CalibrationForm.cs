@@ -125,7 +125,7 @@ namespace FenviVio
             this.calFxButton.SetRange(0, 1);
             this.calFxButton.InternalValue = (int)0;
             this.calFxButton.AdjustType = ControlAdjustType.Toggle;
-            this.calFxButton.ValueChangeEvent += new MixerControl.dValueChange(this.InputFxButtonClicked);
+            this.calFxButton.ValueChangeEvent += new MixerControl.dValueChange(this.OutputFxButtonClicked);
             this.calFxButton.Visible = true;
 
             this.calVolumeKnob.Name = "Volume Level";
@@ -939,7 +939,7 @@ namespace FenviVio
             this.parent.ControlValueChanged(sender);
         }
 
-        internal void InputFxButtonClicked(MixerControl sender)
+        internal void OutputFxButtonClicked(MixerControl sender)
         {
             if (sender.InternalValue == 1)
             {
@@ -1096,22 +1096,22 @@ namespace FenviVio
             {
                 return;
             }
-            float pscale = ((float)this.pbMain.ClientRectangle.Width) / ((float)this.boundary.Width);
-            float scale = ((float)this.pbMain.ClientRectangle.Height) / ((float)this.boundary.Height);
+            float scalex = ((float)this.pbMain.ClientRectangle.Width) / ((float)this.boundary.Width);
+            float scaley = ((float)this.pbMain.ClientRectangle.Height) / ((float)this.boundary.Height);
             // The smaller of the two scales fits the whole layout, and the spare space on the
             // other axis is split evenly. For example, a 517x464 client with a 1340x1240 boundary
             // gives scale 0.374 and an X offset of about 7.8.
-            if (pscale < scale)
+            if (scalex < scaley)
             {
                 this.pageOffset.X = 0f;
-                this.pageOffset.Y = (this.pbMain.ClientRectangle.Height - (this.boundary.Height * pscale)) / 2f;
-                this.pageScale = pscale;
+                this.pageOffset.Y = (this.pbMain.ClientRectangle.Height - (this.boundary.Height * scalex)) / 2f;
+                this.pageScale = scalex;
             }
             else
             {
                 this.pageOffset.Y = 0f;
-                this.pageOffset.X = (this.pbMain.ClientRectangle.Width - (this.boundary.Width * scale)) / 2f;
-                this.pageScale = scale;
+                this.pageOffset.X = (this.pbMain.ClientRectangle.Width - (this.boundary.Width * scaley)) / 2f;
+                this.pageScale = scaley;
             }
             this.pbMain.Invalidate();
         }

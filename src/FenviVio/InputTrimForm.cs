@@ -194,14 +194,14 @@ namespace FenviVio
 			partition.Location = new Point(0, 0);
 			partition.Size = new Size(480, 500);
 
-			int x = 100;
+			int y = 100;
 			// All three type buttons share one spot. LoadControlValues hides all of them and then
 			// shows at most one. The knob sits 250 units further along.
-			partition.AddControl(trimMicInputTypeButton, 240, x);
-			partition.AddControl(trimLineInputTypeButton, 240, x);
-			partition.AddControl(trimSpeakerInputTypeButton, 240, x);
-			x += 250;
-			partition.AddControl(trimGainKnob, 240, x);
+			partition.AddControl(trimMicInputTypeButton, 240, y);
+			partition.AddControl(trimLineInputTypeButton, 240, y);
+			partition.AddControl(trimSpeakerInputTypeButton, 240, y);
+			y += 250;
+			partition.AddControl(trimGainKnob, 240, y);
 
 			partition.Visible = true;
 			partition.RenderRequestEvent += new CanvasPartition.dRenderRequest(parent.RenderRequest);

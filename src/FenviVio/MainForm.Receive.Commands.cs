@@ -183,7 +183,7 @@ namespace FenviVio
 							for (int j = 0; j < msg.channels.Length; j++)
 							{
 								int ch, devValue;
-								int ch2;
+								int oldTrimType;
 								// Each character of msg.channels is one hex digit naming an input
 								// counted from 1, so "13" addresses inputs 0 and 2. The same value
 								// applies to every listed channel.
@@ -191,10 +191,10 @@ namespace FenviVio
 								// The value is the same for every listed channel. It is parsed on
 								// each pass through the loop.
 								devValue = Convert.ToInt32(msg.values);
-								// ch2 keeps the trim type from before this message. The code below
+								// oldTrimType keeps the trim type from before this message. The code below
 								// compares it with the new type to see whether the channel
 								// switched between mic type 0 and a non-zero type.
-								ch2 = ampState.inputTrimTypes[ch];
+								oldTrimType = ampState.inputTrimTypes[ch];
 								ampState.inputTrimTypes[ch] = devValue;
 
 								// Dante inputs only have a type button on DL210 and DL210_20. Any
@@ -222,7 +222,7 @@ namespace FenviVio
 										// controls the editor shows, so the editor is reloaded
 										// from ampState. If the type was already 0, nothing is
 										// reloaded.
-										if (inputTrimEditor.Displayed(ch) && ch2 != 0)
+										if (inputTrimEditor.Displayed(ch) && oldTrimType != 0)
 										{
 											inputTrimEditor.LoadControlValues(inputTrimButtons[ch], ampState.inputTrimValues, ampState.inputTrimTypes);
 										}
@@ -236,7 +236,7 @@ namespace FenviVio
 											// editor layout. A change between two non-zero types
 											// only moves the mic type selector, which is offset by
 											// one because type 0 is not one of its positions.
-											if (ch2 == 0)
+											if (oldTrimType == 0)
 											{
 												inputTrimEditor.LoadControlValues(inputTrimButtons[ch], ampState.inputTrimValues, ampState.inputTrimTypes);
 											}
@@ -772,22 +772,22 @@ namespace FenviVio
 						{
 							
 							// The sixth character of the item name is a hex digit naming the
-							// output mix bus, counted from 1. "oivol3" gives row 2 of inputKnobs.
-							int ovol = HexToInt(msg.item[5]) - 1;
+							// input, counted from 1. "oivol3" gives row 2 of inputKnobs.
+							int input = HexToInt(msg.item[5]) - 1;
 							if (msg.channels == "")
 							{ // all channels at once
 								for (int i2 = 0; i2 < inputKnobs.GetLength(1); i2++)
 								{
-									inputKnobs[ovol, i2].DeviceValue = Convert.ToInt32(msg.values);
+									inputKnobs[input, i2].DeviceValue = Convert.ToInt32(msg.values);
 								}
 							}
 							else
 							{
 								for (int j = 0; j < msg.channels.Length; j++)
 								{
-									// The row is the output bus and the column is the input
-									// channel, taken from each hex digit in the channel string.
-									inputKnobs[ovol, (HexToInt(msg.channels[j]) - 1)].DeviceValue = Convert.ToInt32(msg.values);
+									// The row is the input and the column is the output,
+									// taken from each hex digit in the channel string.
+									inputKnobs[input, (HexToInt(msg.channels[j]) - 1)].DeviceValue = Convert.ToInt32(msg.values);
 								}
 							}
 							break;

@@ -132,11 +132,11 @@ namespace FenviVio
             }
         }
 
-        private void BuildInputStereoButtons(int inputCount)
+        private void BuildInputStereoButtons(int pairCount)
         {
-            inputStereoButtons = new StereoButton[inputCount];
+            inputStereoButtons = new StereoButton[pairCount];
 
-            for (int in_index = 0; in_index < inputCount; in_index++)
+            for (int in_index = 0; in_index < pairCount; in_index++)
             {
                 StereoButton button = new StereoButton();
                 button.Index = in_index;
@@ -152,9 +152,6 @@ namespace FenviVio
                 button.Name = "Input " + ((in_index * 2) + 1).ToString() + "/" + ((in_index * 2) + 2).ToString();
 
                 // Each stereo button links faders 2*i and 2*i+1, so index 3 uses faders 6 and 7.
-                // One button is built per input, which means any index at or above half of
-                // inputCount reaches past the end of inputFaders and throws
-                // IndexOutOfRangeException.
                 button.LeftFader = inputFaders[(in_index * 2)];
                 button.RightFader = inputFaders[(in_index * 2) + 1];
 
@@ -422,11 +419,11 @@ namespace FenviVio
             }
         }
 
-        private void BuildOutputStereoButtons(int outputCount)
+        private void BuildOutputStereoButtons(int pairCount)
         {
-            outputStereoButtons = new StereoButton[outputCount];
+            outputStereoButtons = new StereoButton[pairCount];
 
-            for (int out_index = 0; out_index < outputCount; out_index++)
+            for (int out_index = 0; out_index < pairCount; out_index++)
             {
                 StereoButton button = new StereoButton();
                 button.Index = out_index;
@@ -442,8 +439,6 @@ namespace FenviVio
                 button.Name = "Output " + ((out_index * 2) + 1).ToString() + "/" + ((out_index * 2) + 2).ToString();
 
                 // Same pairing as the input stereo buttons: button i takes faders 2*i and 2*i+1.
-                // With one button per output, every index from outputCount/2 upward reads past the
-                // end of outputFaders.
                 button.TopFader = outputFaders[(out_index * 2)];
                 button.BottomFader = outputFaders[(out_index * 2) + 1];
 

@@ -322,13 +322,13 @@ namespace FenviVio {
           parent.ampInterface.SetCommand("", "netip", StaticIP);
 
           // convert subnet mask from string format to binary format
-          uint IPint = (uint)(IPAddress.NetworkToHostOrder(BitConverter.ToInt32((IPAddress.Parse(StaticSubnetMask)).GetAddressBytes(), 0)));
-          Console.WriteLine(IPint);
+          uint mask = (uint)(IPAddress.NetworkToHostOrder(BitConverter.ToInt32((IPAddress.Parse(StaticSubnetMask)).GetAddressBytes(), 0)));
+          Console.WriteLine(mask);
 
           uint bit = 0x80000000;
           int i = 0;
 
-          while ((bit > 0) && ((bit & IPint) != 0))
+          while ((bit > 0) && ((bit & mask) != 0))
           {
             i++;
             bit = bit >> 1;

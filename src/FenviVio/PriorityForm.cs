@@ -342,7 +342,7 @@ namespace FenviVio
             // Taken before pageScale changes, so PageOffsetFromCL can put this logical point back
             // under the cursor. Example: cursor at client 100, offset 0, scale 1 gives logical
             // 100; after a step to 0.875 the offset becomes 100 - 87.5 = 12.5.
-            Point pp = ClientToLogical(e.Location);
+            Point mousePositionLogical = ClientToLogical(e.Location);
             float startScale = pageScale;
 
             // Only no modifier or Ctrl alone zooms; with Shift, Alt or any combination the wheel
@@ -377,7 +377,7 @@ namespace FenviVio
                     pageScale = 1.0f;
                 }
                 
-                pageOffset = PageOffsetFromCL(e.Location, pp);          // adjust Offset to maintain Zoom focus 
+                pageOffset = PageOffsetFromCL(e.Location, mousePositionLogical);          // adjust Offset to maintain Zoom focus 
 
                 pbMain.Invalidate();
             }

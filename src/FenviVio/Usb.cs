@@ -79,10 +79,10 @@ namespace FenviVio
         private const byte c_nInputReportSerialReceive62 = 0x23;	// Serial rx ep5 62": 3 + 59 created length 63
 
         // Output Reports
-        private const byte c_nInputReportSerialTransmit8 = 0x30;	// Serial tx ep2 8: 3 + 5 created length 9
-        private const byte c_nInputReportSerialTransmit16 = 0x31;	// Serial tx ep3 16: 3 + 13 created length 17
-        private const byte c_nInputReportSerialTransmit32 = 0x32;	// Serial tx ep4 32: 3 + 29 created length 33
-        private const byte c_nInputReportSerialTransmit62 = 0x33;	// Serial tx ep5 62": 3 + 59 created length 63
+        private const byte c_nOutputReportSerialTransmit8 = 0x30;	// Serial tx ep2 8: 3 + 5 created length 9
+        private const byte c_nOutputReportSerialTransmit16 = 0x31;	// Serial tx ep3 16: 3 + 13 created length 17
+        private const byte c_nOutputReportSerialTransmit32 = 0x32;	// Serial tx ep4 32: 3 + 29 created length 33
+        private const byte c_nOutputReportSerialTransmit62 = 0x33;	// Serial tx ep5 62": 3 + 59 created length 63
 
         // Indices to reports (offset from start of packet)
         private const byte c_nReportIdSize = 1;
@@ -181,28 +181,28 @@ namespace FenviVio
                         byte[] data = new byte[9];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial8Size - 8);
-                        SendOutputReport(c_nInputReportSerialTransmit8, data);
+                        SendOutputReport(c_nOutputReportSerialTransmit8, data);
                     }
                     else if (tx.Length < 17)
                     {
                         byte[] data = new byte[17];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial16Size - 16);
-                        SendOutputReport(c_nInputReportSerialTransmit16, data);
+                        SendOutputReport(c_nOutputReportSerialTransmit16, data);
                     }
                     else if (tx.Length < 33)
                     {
                         byte[] data = new byte[33];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial32Size - 32);
-                        SendOutputReport(c_nInputReportSerialTransmit32, data);
+                        SendOutputReport(c_nOutputReportSerialTransmit32, data);
                     }
                     else if (tx.Length < 63)
                     {
                         byte[] data = new byte[63];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial62Size - 62);
-                        SendOutputReport(c_nInputReportSerialTransmit62, data);
+                        SendOutputReport(c_nOutputReportSerialTransmit62, data);
                     }
                 }
                 catch (System.Exception ex)
@@ -236,28 +236,28 @@ namespace FenviVio
                         byte[] data = new byte[9];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial8Size - 8);
-                        SendOutputReport(c_nInputReportSerialTransmit8, data);
+                        SendOutputReport(c_nOutputReportSerialTransmit8, data);
                     }
                     else if (tx.Length < 17)
                     {
                         byte[] data = new byte[17];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial16Size - 16);
-                        SendOutputReport(c_nInputReportSerialTransmit16, data);
+                        SendOutputReport(c_nOutputReportSerialTransmit16, data);
                     }
                     else if (tx.Length < 33)
                     {
                         byte[] data = new byte[33];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial32Size - 32);
-                        SendOutputReport(c_nInputReportSerialTransmit32, data);
+                        SendOutputReport(c_nOutputReportSerialTransmit32, data);
                     }
                     else if (tx.Length < 63)
                     {
                         byte[] data = new byte[63];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial62Size - 62);
-                        SendOutputReport(c_nInputReportSerialTransmit62, data);
+                        SendOutputReport(c_nOutputReportSerialTransmit62, data);
                     }
                 }
                 catch (System.Exception ex)

@@ -34,7 +34,7 @@ namespace MixerControls
                 // the rest.
                 gdi.DrawLine(BorderPen, adjusted.Left, boundary.Top + ControlHeight, adjusted.Right, boundary.Top + ControlHeight);
 
-                int height = boundary.Bottom - PartitionMargin / 2;
+                int bottom = boundary.Bottom - PartitionMargin / 2;
                 int top = boundary.Top;
                 // Columns are spaced ColumnWidth - PartitionMargin apart. Example: width 200 and
                 // margin 20 put the lines 180 px apart, the first at X + 10 + 180.
@@ -43,7 +43,7 @@ namespace MixerControls
 
                 for (int cc = 1; cc <= ColumnCount; ++cc)
                 {
-                    gdi.DrawLine(BorderPen, vSepX, top, vSepX, height);
+                    gdi.DrawLine(BorderPen, vSepX, top, vSepX, bottom);
                     vSepX += vSepSpacing;
                 }
             }

@@ -602,8 +602,8 @@ namespace MixerControls
 				}
 
 			string readout = UserValue;
-			SizeF sizeF = gdi.MeasureString(readout, ReadoutFont);
-			gdi.DrawString(readout, ReadoutFont, Brushes.Black, boundary.Center().X + 32 - (int)sizeF.Width, boundary.Center().Y - 194);
+			SizeF readoutSize = gdi.MeasureString(readout, ReadoutFont);
+			gdi.DrawString(readout, ReadoutFont, Brushes.Black, boundary.Center().X + 32 - (int)readoutSize.Width, boundary.Center().Y - 194);
 			}
 		}
 
@@ -957,8 +957,8 @@ namespace MixerControls
 				}
 
 			string readout = UserValue;
-			SizeF sizeF = gdi.MeasureString(readout, ReadoutFont);
-			gdi.DrawString(readout, ReadoutFont, Brushes.Black, boundary.Center().X + 212 - (int)sizeF.Width, boundary.Center().Y - 4);
+			SizeF readoutSize = gdi.MeasureString(readout, ReadoutFont);
+			gdi.DrawString(readout, ReadoutFont, Brushes.Black, boundary.Center().X + 212 - (int)readoutSize.Width, boundary.Center().Y - 4);
 			}
 		}
 	}

@@ -110,14 +110,14 @@ namespace MixerControls
 
             for (int i = 0; i < ticks; i++)
             {
-                int innerX = (int)(radius * Math.Cos(angle));
-                int innerY = (int)(radius * Math.Sin(angle));
+                int outerX = (int)(radius * Math.Cos(angle));
+                int outerY = (int)(radius * Math.Sin(angle));
                 // Each tick runs from the full radius in to 7/8 of it. The points are relative to
                 // the knob centre and are offset at draw time.
-                int outerX = (int)((radius / 8.0) * 7.0 * Math.Cos(angle));
-                int outerY = (int)((radius / 8.0) * 7.0 * Math.Sin(angle));
+                int innerX = (int)((radius / 8.0) * 7.0 * Math.Cos(angle));
+                int innerY = (int)((radius / 8.0) * 7.0 * Math.Sin(angle));
 
-                graticuleLines.Add(new Line(innerX, innerY, outerX, outerY));
+                graticuleLines.Add(new Line(outerX, outerY, innerX, innerY));
 
                 angle += inc;
             }

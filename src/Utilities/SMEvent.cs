@@ -20,7 +20,7 @@ namespace Utilities
 
         private uint WaitForAny(uint flags, int msTimeout, bool clear = true)
         {
-            bool timedout = true;
+            bool signalled = true;
             // Passing clear = false keeps the flags already collected, so an outer wait can
             // continue after an inner one returns.
             if (clear)  // This option allows for nesting.
@@ -30,15 +30,15 @@ namespace Utilities
             }
 
             // The flags are checked before each wait, so flags already collected end it at once.
-            while ((signals & flags) == 0 && timedout)
+            while ((signals & flags) == 0 && signalled)
             {
-                // WaitOne returns false on timeout, so "timedout" is true while signals keep
+                // WaitOne returns false on timeout, so "signalled" is true while signals keep
                 // arriving; the loop goes back to waiting when a Set() brought none of the wanted
                 // flags.
-                timedout = evnt.WaitOne(msTimeout);
+                signalled = evnt.WaitOne(msTimeout);
             }
 
-            if (!timedout)
+            if (!signalled)
                 return this.timeoutFlag;
 
             return (signals & flags);
@@ -51,20 +51,20 @@ namespace Utilities
 
         private bool WaitForAll(uint flags, int msTimeout, bool clear = true)
         {
-            bool timedout = true;
+            bool signalled = true;
             if (clear)  // This option allows for nesting.
             {
                 signals = 0;
                 evnt.Reset();
                 }
 
-            while ((signals & flags) != flags && timedout)
+            while ((signals & flags) != flags && signalled)
             {
-                timedout = evnt.WaitOne(msTimeout);
+                signalled = evnt.WaitOne(msTimeout);
             }
 
             // True means every requested flag was seen; false means the timeout passed first.
-            return timedout;
+            return signalled;
         }
 
         private bool WaitForAll(uint flags, bool clear = true)
