@@ -94,7 +94,7 @@ namespace FenviVio
             this.calLoopButton.ItemString = "tonegen";
             this.calLoopButton.SetRange(0, 1);
             this.calLoopButton.XlateToDeviceValue = value => value + 1;   // tonegen 1 = A, 2 = B
-            this.calLoopButton.InternalValue = (int)0;
+            this.calLoopButton.InternalValue = 0;
             this.calLoopButton.AdjustType = ControlAdjustType.Toggle;
             this.calLoopButton.ValueChangeEvent += new MixerControl.dValueChange(this.LoopControlValueChanged);
             // DL206 has no loop choice, so the button is disabled.
@@ -113,7 +113,7 @@ namespace FenviVio
             this.calPhasedArrayButton.ItemString = "tonegen";
             this.calPhasedArrayButton.SetRange(0, 2);
             this.calPhasedArrayButton.XlateToDeviceValue = value => value + 1;   // tonegen 1 = A, 2 = B, 3 = A+B
-            this.calPhasedArrayButton.InternalValue = (int)0;
+            this.calPhasedArrayButton.InternalValue = 0;
             this.calPhasedArrayButton.AdjustType = ControlAdjustType.Toggle;
             this.calPhasedArrayButton.ValueChangeEvent += new MixerControl.dValueChange(this.LoopControlValueChanged);
 
@@ -123,7 +123,7 @@ namespace FenviVio
             this.calFxButton.AddTile("FX");
             this.calFxButton.ItemString = "Output";
             this.calFxButton.SetRange(0, 1);
-            this.calFxButton.InternalValue = (int)0;
+            this.calFxButton.InternalValue = 0;
             this.calFxButton.AdjustType = ControlAdjustType.Toggle;
             this.calFxButton.ValueChangeEvent += new MixerControl.dValueChange(this.OutputFxButtonClicked);
             this.calFxButton.Visible = true;
@@ -135,7 +135,7 @@ namespace FenviVio
             this.calVolumeKnob.TickIdlePen = this.parent.InputTickIdlePen;
             this.calVolumeKnob.GraticulePen = this.parent.graticulePen;
             this.calVolumeKnob.SetRange(0, 1000);
-            this.calVolumeKnob.InternalValue = (int)0;
+            this.calVolumeKnob.InternalValue = 0;
             this.calVolumeKnob.AdjustType = ControlAdjustType.Vertical;
             this.calVolumeKnob.SetTick(RotoryKnob.eTickStyle.Triangle, 0.34f, 0.43f);
             this.calVolumeKnob.XlateToUserValue = new MixerControl.dXlateToUserValue(this.parent.IntDbFsToUserValue);
@@ -147,7 +147,7 @@ namespace FenviVio
             // marked pending.
             this.calVolumeKnob.ValueChangeEvent += new MixerControl.dValueChange(parent.AmpSavePending);
             this.calVolumeKnob.DoubleClickEvent += new MixerControl.dDoubleClick(parent.LaunchValueEntryForm);
-            this.calVolumeKnob.Index = (int)0;
+            this.calVolumeKnob.Index = 0;
             this.calVolumeKnob.Visible = true;
 
             this.calVolumeOffsetKnob.Name = "Volume Offset";
@@ -157,7 +157,7 @@ namespace FenviVio
             this.calVolumeOffsetKnob.TickIdlePen = this.parent.InputTickIdlePen;
             this.calVolumeOffsetKnob.GraticulePen = this.parent.graticulePen;
             this.calVolumeOffsetKnob.SetRange(-480, 480);
-            this.calVolumeOffsetKnob.InternalValue = (int)0;
+            this.calVolumeOffsetKnob.InternalValue = 0;
             this.calVolumeOffsetKnob.AdjustType = ControlAdjustType.Vertical;
             this.calVolumeOffsetKnob.SetTick(RotoryKnob.eTickStyle.Triangle, 0.34f, 0.43f);
             // The integer division by 40 comes first, so the offset moves in 0.5 dB steps over the
@@ -167,12 +167,12 @@ namespace FenviVio
             this.calVolumeOffsetKnob.XlateFromUserValue = new MixerControl.dXlateFromUserValue(this.VolGainFromUserValue);
             // Converts the displayed offset into half-dB counts and then into tenths of a dB. For
             // example, 100 becomes "1.0", then 2, then 10.
-            this.calVolumeOffsetKnob.XlateToDeviceValue = delegate(int ival) { return ((int)(Convert.ToDouble((string)this.calVolumeOffsetKnob.XlateToUserValue(ival)) * 2.0)) * 5; };
+            this.calVolumeOffsetKnob.XlateToDeviceValue = delegate(int ival) { return ((int)(Convert.ToDouble(this.calVolumeOffsetKnob.XlateToUserValue(ival)) * 2.0)) * 5; };
             this.calVolumeOffsetKnob.XlateFromDeviceValue = new MixerControl.dXlateFromDeviceValue(this.VolGainFromDeviceValue);
             this.calVolumeOffsetKnob.ValueChangeEvent += new MixerControl.dValueChange(this.OffsetControlValueChanged);
             this.calVolumeOffsetKnob.ValueChangeEvent += new MixerControl.dValueChange(parent.AmpSavePending);
             this.calVolumeOffsetKnob.DoubleClickEvent += new MixerControl.dDoubleClick(parent.LaunchValueEntryForm);
-            this.calVolumeOffsetKnob.Index = (int)1;
+            this.calVolumeOffsetKnob.Index = 1;
             this.calVolumeOffsetKnob.Visible = false;
 
             this.calFrequencyKnob.Name = "Calibration Frequency";
@@ -184,14 +184,14 @@ namespace FenviVio
             // Each calFreq entry spans FREQ_KNOB_SCALING knob units. With five entries the range
             // is 0..120.
             this.calFrequencyKnob.SetRange(0, (calFreq.Length - 1) * FREQ_KNOB_SCALING);
-            this.calFrequencyKnob.InternalValue = (int)0;
+            this.calFrequencyKnob.InternalValue = 0;
             this.calFrequencyKnob.AdjustType = ControlAdjustType.Vertical;
             this.calFrequencyKnob.SetTick(RotoryKnob.eTickStyle.Triangle, 0.34f, 0.43f);
             this.calFrequencyKnob.XlateToUserValue = this.CalFreqToUserValue;
             this.calFrequencyKnob.XlateFromUserValue = this.CalFregFromUserValue;
             // Integer division picks the table entry. For example, 75 / 30 gives 2, which is 1000
             // Hz, so values between steps round down.
-            this.calFrequencyKnob.XlateToDeviceValue = (int ival) => { return (int)calFreq[ival/FREQ_KNOB_SCALING]; };
+            this.calFrequencyKnob.XlateToDeviceValue = (int ival) => { return calFreq[ival/FREQ_KNOB_SCALING]; };
             this.calFrequencyKnob.XlateFromDeviceValue = this.CalFreqFromDeviceValue;
             this.calFrequencyKnob.ValueChangeEvent += new MixerControl.dValueChange(parent.ControlValueChanged);
             this.calFrequencyKnob.DoubleClickEvent += new MixerControl.dDoubleClick(parent.LaunchValueEntryForm);
@@ -204,25 +204,25 @@ namespace FenviVio
             this .pinkNoiseButton.AddTile("On");
             this.pinkNoiseButton.ItemString = "tonefreq";
             this.pinkNoiseButton.SetRange(0, 1);
-            this.pinkNoiseButton.InternalValue = (int)0;
+            this.pinkNoiseButton.InternalValue = 0;
             this.pinkNoiseButton.AdjustType = ControlAdjustType.Toggle;
             this.pinkNoiseButton.ValueChangeEvent += new MixerControl.dValueChange(this.PinkNoiseControlValueChanged);
             this.pinkNoiseButton.Visible = true;
 
-            this.calCurrentReadout.Index = (int)0;
+            this.calCurrentReadout.Index = 0;
             this.calCurrentReadout.TextBrush = new SolidBrush(Color.Black);
             this.calCurrentReadout.TextFont = this.labelFontLg;
             this.calCurrentReadout.AddImage(this.illumReadoutBmp);
             this.calCurrentReadout.SetRange(0, 1);
-            this.calCurrentReadout.InternalValue = (int)0;
+            this.calCurrentReadout.InternalValue = 0;
             this.calCurrentReadout.Name = string.Format("{0:0.00}", 0.0);
 
-            this.calCurrentLoopBReadout.Index = (int)0;
+            this.calCurrentLoopBReadout.Index = 0;
             this.calCurrentLoopBReadout.TextBrush = new SolidBrush(Color.Black);
             this.calCurrentLoopBReadout.TextFont = this.labelFontLg;
             this.calCurrentLoopBReadout.AddImage(this.illumReadoutBmp);
             this.calCurrentLoopBReadout.SetRange(0, 1);
-            this.calCurrentLoopBReadout.InternalValue = (int)0;
+            this.calCurrentLoopBReadout.InternalValue = 0;
             this.calCurrentLoopBReadout.Name = string.Format("{0:0.00}", 0.0);
             this.calCurrentLoopBReadout.Visible = false;
 
@@ -567,9 +567,9 @@ namespace FenviVio
                                 this.mouseState = eMouseState.Adjust;
                                 // Control held at the start of a knob drag sets its
                                 // MouseMultiplier to 1.
-                                if (((object)this.partition.AdjustTarget is RotoryKnob) && (Control.ModifierKeys == Keys.Control))
+                                if ((this.partition.AdjustTarget is RotoryKnob) && (Control.ModifierKeys == Keys.Control))
                                 {
-                                    ((object)this.partition.AdjustTarget as RotoryKnob).MouseMultiplier = 1;
+                                    (this.partition.AdjustTarget as RotoryKnob).MouseMultiplier = 1;
                                 }
                             }
                         }

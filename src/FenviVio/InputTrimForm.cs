@@ -748,14 +748,13 @@ namespace FenviVio
 
 		internal void TrimModeValueChanged(MixerControl sender)
 		{
-			MixerControl temp = sender;
-			currentIndex = temp.Index;
+			currentIndex = sender.Index;
 
 			if (parent.inputChannelType[currentIndex] == MainForm.eInputChannelTypes.Mic)
 			{
 				trimGainKnob.Visible = false;
 				// The same 1-based mic type numbering as in LoadControlValues.
-				int modeAsInt = (int)(sender.InternalValue + 1);
+				int modeAsInt = sender.InternalValue + 1;
 				if (((parent.appState.AmpModel == AppState.eAmpModel.DL210 || parent.appState.AmpModel == AppState.eAmpModel.DL210_20) && (modeAsInt != 2)) || ((parent.appState.AmpModel == AppState.eAmpModel.DL207 || parent.appState.AmpModel == AppState.eAmpModel.DL207S) && (modeAsInt != 3)))
 				{
 					if (((parent.appState.AmpModel == AppState.eAmpModel.DL210 || parent.appState.AmpModel == AppState.eAmpModel.DL210_20) && (modeAsInt == 1)) || ((parent.appState.AmpModel == AppState.eAmpModel.DL207 || parent.appState.AmpModel == AppState.eAmpModel.DL207S) && (modeAsInt == 2)))
@@ -842,9 +841,7 @@ namespace FenviVio
 		{
 			// The device value is the displayed dB cut to an int: 960 becomes "24.0" and then 24.
 			// Formatting and parsing both use the current culture, so the round trip agrees.
-			var s = Convert.ToDouble(MicTrimGainToUserValue(input));
-
-			return (int) s;
+			return (int)Convert.ToDouble(MicTrimGainToUserValue(input));
 		}
 		internal int MicTrimGainFromDeviceValue(int ival)
 		{
@@ -886,9 +883,7 @@ namespace FenviVio
 		}
 		internal int ProTrimGainToDeviceValue(int input)
 		{
-			var s = Convert.ToDouble(ProTrimGainToUserValue(input));
-
-			return (int)s;
+			return (int)Convert.ToDouble(ProTrimGainToUserValue(input));
 		}
 		internal int ProTrimGainFromDeviceValue(int ival)
 		{
@@ -930,9 +925,7 @@ namespace FenviVio
 		}
 		internal int ConsumerTrimGainToDeviceValue(int input)
 		{
-			var s = Convert.ToDouble(ConsumerTrimGainToUserValue(input));
-
-			return (int)s;
+			return (int)Convert.ToDouble(ConsumerTrimGainToUserValue(input));
 		}
 
 		internal int ConsumerTrimGainFromDeviceValue(int ival)

@@ -23,7 +23,6 @@ namespace FenviVio
         /// </summary>
         internal static int HexToInt(char c)
         {
-            int num = -1;
             if ((c >= '0') && (c <= '9'))
             {
                 return (c - '0');
@@ -36,7 +35,7 @@ namespace FenviVio
             {
                 return ((c - 'A') + 10);
             }
-            return num;
+            return -1;
         }
 
         private void LoadEmbeddedResources()

@@ -544,10 +544,8 @@ namespace FenviVio
         /// </summary>
         public Point ClientToLogical(Point client)
         {
-            Point logical = new Point((int)(((float)(client.X - pageOffset.X) / pageScale) + 0.5f), 
+            return new Point((int)(((float)(client.X - pageOffset.X) / pageScale) + 0.5f), 
                                       (int)(((float)(client.Y - pageOffset.Y) / pageScale) + 0.5f));
-        
-            return logical;
         }
         
         public Rectangle ClientToLogical(Rectangle client)
@@ -631,9 +629,7 @@ namespace FenviVio
         /// </summary>
         private string ThresholdToUserValue(int ival)
         {
-            double dval = ival / 40.0;
-
-            return dval.ToString("0.0");
+            return (ival / 40.0).ToString("0.0");
         }
 
         private int ThresholdFromUserValue(string uval)

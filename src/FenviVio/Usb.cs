@@ -350,8 +350,7 @@ namespace FenviVio
                         // The handle was opened with FILE_FLAG_OVERLAPPED, so this normally
                         // returns false with ERROR_IO_PENDING. A true result means the data is
                         // already in the buffer.
-                        bool n = Api.ReadFile(this.deviceHandle, this.gchInputReportBuffer.AddrOfPinnedObject(), (uint)InputReportBuffer.Length, System.IntPtr.Zero, this.inputReportNativeOverlapped);
-                        if (n)
+                        if (Api.ReadFile(this.deviceHandle, this.gchInputReportBuffer.AddrOfPinnedObject(), (uint)InputReportBuffer.Length, System.IntPtr.Zero, this.inputReportNativeOverlapped))
                         {
                             this.ProcessInputReportBuffer();
                             // State stays WaitForStx, so the next step issues a fresh read.
