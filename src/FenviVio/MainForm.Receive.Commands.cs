@@ -136,12 +136,12 @@ namespace FenviVio
 							if (HexToInt(msg.channels[0]) == 1)
 							{
 								ampLoopATestResult = Convert.ToInt32(msg.values);
-								if (appState.AmpModel == AppState.eAmpModel.Basic && ampLoopATestResult < 4) LoopTestResultReceived = true;
+								if (appState.AmpModel == AppState.eAmpModel.Basic && ampLoopATestResult < LOOP_TEST_IN_PROGRESS) LoopTestResultReceived = true;
 							}
 							else
 							{
 								ampLoopBTestResult = Convert.ToInt32(msg.values);
-								if (ampLoopBTestResult < 4) LoopTestResultReceived = true;
+								if (ampLoopBTestResult < LOOP_TEST_IN_PROGRESS) LoopTestResultReceived = true;
 							}
 							break;
 						}
@@ -152,12 +152,12 @@ namespace FenviVio
 							if (HexToInt(msg.channels[0]) == 1)
 							{
 								ampLoopATestResult = Convert.ToInt32(msg.values);
-								if (appState.AmpModel == AppState.eAmpModel.Basic && ampLoopATestResult < 4) LoopTestResultReceived = true;
+								if (appState.AmpModel == AppState.eAmpModel.Basic && ampLoopATestResult < LOOP_TEST_IN_PROGRESS) LoopTestResultReceived = true;
 							}
 							else
 							{
 								ampLoopBTestResult = Convert.ToInt32(msg.values);
-								if (ampLoopBTestResult < 4) LoopTestResultReceived = true;
+								if (ampLoopBTestResult < LOOP_TEST_IN_PROGRESS) LoopTestResultReceived = true;
 							}
 							break;
 						}
@@ -1371,18 +1371,18 @@ namespace FenviVio
 											// device value in tenths and rounded to 3 decimals.
 											// For example, an average of 2.000 and a raw reading
 											// of 30 (3.0) give (6.0 + 3.0) / 4 = 2.250.
-											loopACurAvg = Math.Round((loopACurAvg * 3 + Convert.ToDouble(values[0]) / 10.0) / 4, 3);
+											loopACurAvg = Math.Round((loopACurAvg * 3 + Convert.ToDouble(values[0]) / 10.0) / LOOP_SAMPLES, 3);
 											calibrationForm.calCurrentReadout.Name = String.Format("{0:0.00}", loopACurAvg);
 										}
 									}
 									else if (loopbutton.InternalValue == 1)
 									{
-										loopBCurAvg = Math.Round((loopBCurAvg * 3 + Convert.ToDouble(values[0]) / 10.0) / 4, 3);
+										loopBCurAvg = Math.Round((loopBCurAvg * 3 + Convert.ToDouble(values[0]) / 10.0) / LOOP_SAMPLES, 3);
 										calibrationForm.calCurrentReadout.Name = String.Format("{0:0.00}", loopBCurAvg);
 									}
 									else if (loopbutton.InternalValue == 2)
 									{
-										loopBCurAvg = Math.Round((loopBCurAvg * 3 + Convert.ToDouble(values[0]) / 10.0) / 4, 3);
+										loopBCurAvg = Math.Round((loopBCurAvg * 3 + Convert.ToDouble(values[0]) / 10.0) / LOOP_SAMPLES, 3);
 										calibrationForm.calCurrentLoopBReadout.Name = String.Format("{0:0.00}", loopBCurAvg);
 									}
 								}
@@ -1405,19 +1405,19 @@ namespace FenviVio
 									// both.
 									if (loopbutton.InternalValue == 0)
 									{
-										loopACurAvg = Math.Round((loopACurAvg * 3 + Convert.ToDouble(values[0]) / 10.0) / 4, 3);
+										loopACurAvg = Math.Round((loopACurAvg * 3 + Convert.ToDouble(values[0]) / 10.0) / LOOP_SAMPLES, 3);
 										calibrationForm.calCurrentReadout.Name = String.Format("{0:0.00}", loopACurAvg);
 									}
 									else if (loopbutton.InternalValue == 1)
 									{
-										loopBCurAvg = Math.Round((loopBCurAvg * 3 + Convert.ToDouble(values[2]) / 10.0) / 4, 3);
+										loopBCurAvg = Math.Round((loopBCurAvg * 3 + Convert.ToDouble(values[2]) / 10.0) / LOOP_SAMPLES, 3);
 										calibrationForm.calCurrentReadout.Name = String.Format("{0:0.00}", loopBCurAvg);
 									}
 									else
 									{
-										loopACurAvg = Math.Round((loopACurAvg * 3 + Convert.ToDouble(values[0]) / 10.0) / 4, 3);
+										loopACurAvg = Math.Round((loopACurAvg * 3 + Convert.ToDouble(values[0]) / 10.0) / LOOP_SAMPLES, 3);
 										calibrationForm.calCurrentReadout.Name = String.Format("{0:0.00}", loopACurAvg);
-										loopBCurAvg = Math.Round((loopBCurAvg * 3 + Convert.ToDouble(values[2]) / 10.0) / 4, 3);
+										loopBCurAvg = Math.Round((loopBCurAvg * 3 + Convert.ToDouble(values[2]) / 10.0) / LOOP_SAMPLES, 3);
 										calibrationForm.calCurrentLoopBReadout.Name = String.Format("{0:0.00}", loopBCurAvg);
 									}
 								}

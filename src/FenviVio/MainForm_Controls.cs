@@ -16,10 +16,10 @@ namespace FenviVio
             InputFader.ButtonOffImage = inputFaderKnobOffBmp;
             InputFader.ButtonOnImage = inputFaderKnobOnBmp;
             InputFader.ReadoutFont = new Font("Arial", 20f, FontStyle.Bold);
-            InputFader.IncrLinePen = new Pen(Color.FromArgb(PPI,PPI,PPI), 3.0f);
+            InputFader.IncrLinePen = new Pen(Color.FromArgb(160, 160, 160), 3.0f);
             InputFader.IncrLinePen.StartCap = LineCap.Round;
             InputFader.IncrLinePen.EndCap = LineCap.Round;
-            InputFader.TextBrush = new SolidBrush(Color.FromArgb(PPI,PPI,PPI));
+            InputFader.TextBrush = new SolidBrush(Color.FromArgb(160, 160, 160));
             InputFader.IncrLineFont = new Font("Arial", 12f);
 
 
@@ -68,7 +68,7 @@ namespace FenviVio
             VuMeter.DarkRedBrush = new SolidBrush(Color.FromArgb(80, 0, 0));
             VuMeter.DarkYellowBrush = new SolidBrush(Color.FromArgb(128, 128, 0));
             VuMeter.DarkGreenBrush = new SolidBrush(Color.FromArgb(0, 64, 0));
-            InputVuMeter.TextBrush = new SolidBrush(Color.FromArgb(PPI,PPI,PPI));
+            InputVuMeter.TextBrush = new SolidBrush(Color.FromArgb(160, 160, 160));
             InputVuMeter.IncrLineFont = new Font("Arial", 12f);
             inputVuMeters = new InputVuMeter[inputCount];
 

@@ -176,30 +176,30 @@ namespace FenviVio
                     // at most 8 characters. The "8" in the next offset arithmetic makes the text
                     // start at index 1. SendOutputReport then puts the report ID in front, so the
                     // wire layout is ID, length, text.
-                    if (tx.Length < 9)
+                    if (tx.Length < c_nReportSerial8Size)
                     {
-                        byte[] data = new byte[9];
+                        byte[] data = new byte[c_nReportSerial8Size];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial8Size - 8);
                         SendOutputReport(c_nOutputReportSerialTransmit8, data);
                     }
-                    else if (tx.Length < 17)
+                    else if (tx.Length < c_nReportSerial16Size)
                     {
-                        byte[] data = new byte[17];
+                        byte[] data = new byte[c_nReportSerial16Size];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial16Size - 16);
                         SendOutputReport(c_nOutputReportSerialTransmit16, data);
                     }
-                    else if (tx.Length < 33)
+                    else if (tx.Length < c_nReportSerial32Size)
                     {
-                        byte[] data = new byte[33];
+                        byte[] data = new byte[c_nReportSerial32Size];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial32Size - 32);
                         SendOutputReport(c_nOutputReportSerialTransmit32, data);
                     }
-                    else if (tx.Length < 63)
+                    else if (tx.Length < c_nReportSerial62Size)
                     {
-                        byte[] data = new byte[63];
+                        byte[] data = new byte[c_nReportSerial62Size];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial62Size - 62);
                         SendOutputReport(c_nOutputReportSerialTransmit62, data);
@@ -231,30 +231,30 @@ namespace FenviVio
             {
                 try
                 {
-                    if (tx.Length < 9)
+                    if (tx.Length < c_nReportSerial8Size)
                     {
-                        byte[] data = new byte[9];
+                        byte[] data = new byte[c_nReportSerial8Size];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial8Size - 8);
                         SendOutputReport(c_nOutputReportSerialTransmit8, data);
                     }
-                    else if (tx.Length < 17)
+                    else if (tx.Length < c_nReportSerial16Size)
                     {
-                        byte[] data = new byte[17];
+                        byte[] data = new byte[c_nReportSerial16Size];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial16Size - 16);
                         SendOutputReport(c_nOutputReportSerialTransmit16, data);
                     }
-                    else if (tx.Length < 33)
+                    else if (tx.Length < c_nReportSerial32Size)
                     {
-                        byte[] data = new byte[33];
+                        byte[] data = new byte[c_nReportSerial32Size];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial32Size - 32);
                         SendOutputReport(c_nOutputReportSerialTransmit32, data);
                     }
-                    else if (tx.Length < 63)
+                    else if (tx.Length < c_nReportSerial62Size)
                     {
-                        byte[] data = new byte[63];
+                        byte[] data = new byte[c_nReportSerial62Size];
                         data[0] = (byte)tx.Length;
                         Encoding.UTF8.GetBytes(tx, 0, tx.Length, data, c_nReportSerial62Size - 62);
                         SendOutputReport(c_nOutputReportSerialTransmit62, data);
@@ -760,7 +760,7 @@ namespace FenviVio
             uint lpNumberOfBytesWritten;
             byte[] sendBuffer;
             // Retry this attempt if required
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < c_nOutputReportRetries; i++)
             {
                 this.outputReportComplete = new AutoResetEvent(false);
                 Overlapped ovOutputReport = new Overlapped();
