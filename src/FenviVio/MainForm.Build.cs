@@ -301,7 +301,7 @@ namespace FenviVio
                 if (LoopTestResultReceived == false)
                 { // Speaker or Loop A First
                     // The test result is requested for output 1, and then for only the first later
-                    // output whose type is Speaker. Loop numbers are 1-based, so output index c is
+                    // output whose type is Loop. Loop numbers are 1-based, so output index c is
                     // sent as c+1. DL205 never makes the second request.
                     ampInterface.GetCommand("1", LoopTestType);
                     if (appState.AmpModel != AppState.eAmpModel.DL205)
