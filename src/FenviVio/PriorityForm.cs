@@ -545,7 +545,7 @@ namespace FenviVio
         public Point ClientToLogical(Point client)
         {
             return new Point((int)(((float)(client.X - pageOffset.X) / pageScale) + 0.5f), 
-                                      (int)(((float)(client.Y - pageOffset.Y) / pageScale) + 0.5f));
+                             (int)(((float)(client.Y - pageOffset.Y) / pageScale) + 0.5f));
         }
         
         public Rectangle ClientToLogical(Rectangle client)
